@@ -1,0 +1,14 @@
+using AutoMapper;
+using MiveNia.Exporter.AnalyticsCloud.Protobuf;
+
+namespace MiveNia.Exporter.AnalyticsCloud.Web.Features.Settings.Models;
+
+public class MappingProfile : Profile
+{
+    public MappingProfile()
+    {
+        // ReverseMap maps in both directions: from the DTO after a load and to the DTO for a save.
+        CreateMap<AnalyticsCloudSettingsDTO, AnalyticsCloudSettings>()
+            .ReverseMap();
+    }
+}

@@ -1,0 +1,41 @@
+using Microsoft.Extensions.Configuration;
+using Microsoft.Win32;
+
+namespace MiveNia.Exporter.Core.Configuration.Registry;
+
+public class CompanyConfigurationProvider : ConfigurationProvider
+{
+    private readonly string _subKey;
+
+    public CompanyConfigurationProvider(string subKey) => _subKey = subKey;
+
+    /// <summary>
+    /// Reads the ConnectionString of each company subkey under HKLM into the
+    /// "Companies:company:ConnectionString" keys.
+    /// </summary>
+    public override void Load()
+    {
+        Data.Clear();
+
+        // The registry exists only on Windows; on other systems this provider stays empty.
+        if (!OperatingSystem.IsWindows())
+            return;
+
+        try
+        {
+            var companiesRoot = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(_subKey);
+            if (companiesRoot != null)
+            {
+                var companies = companiesRoot.GetSubKeyNames();
+                foreach (var company in companies)
+                {
+                    var companyOptions = companiesRoot.OpenSubKey(company);
+                    Data.Add(
+                        "Companies:" + company + ":ConnectionString",
+                        companyOptions.GetValue("ConnectionString").ToString());        
+                }
+            }
+        }
+        catch { }
+    }
+}
