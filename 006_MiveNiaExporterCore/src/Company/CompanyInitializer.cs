@@ -105,7 +105,7 @@ namespace MiveNia.Exporter.Core.Company
             await SaveConnectionStringToRegistry(companyName, connectionString.ToString(), true, cancellationToken).ConfigureAwait(false);
 
             //Reload after save!
-            ((ConfigurationRoot)_configuration).Reload();
+            ((IConfigurationRoot)_configuration).Reload();
             // Resetting the status to NotReady forces the next InitializeAsync to run migrations
             // against the new connection string.
             _statuses[companyName] = new InitializationStatus(StatusCode.NotReady);
@@ -289,13 +289,13 @@ namespace MiveNia.Exporter.Core.Company
                     return _statuses[companyName] = new InitializationStatus(StatusCode.MigrationError, ex.Message, ex);
                 }
 
-                ((ConfigurationRoot)_configuration).Providers
+                ((IConfigurationRoot)_configuration).Providers
                     .OfType<ISqlConfigurationProvider>()
                     .Where(z => z.Tag == "core")
                     .ToList()
                     .ForEach(z => z.Companies = _companies.CurrentValue);
 
-                ((ConfigurationRoot)_configuration).Reload();
+                ((IConfigurationRoot)_configuration).Reload();
             }
 
             return status = _statuses[companyName] = new InitializationStatus(StatusCode.Ok);

@@ -107,14 +107,14 @@ namespace MiveNia.Exporter.Core.Company
 
             if (_companyInitializer.Exists(companyName))
             {
-                throw new RpcException(new Status(Grpc.Core.StatusCode.AlreadyExists, $"A company named {companyName} already exists."));
+                throw new RpcException(new Status(global::Grpc.Core.StatusCode.AlreadyExists, $"A company named {companyName} already exists."));
             }
 
             // Rejects the request even under a new name when the same connection details are
             // already stored.
             if (_companyInitializer.Exists(connectionStringBuilder))
             {
-                throw new RpcException(new Status(Grpc.Core.StatusCode.AlreadyExists, $"A company with the provided connection information already exists."));
+                throw new RpcException(new Status(global::Grpc.Core.StatusCode.AlreadyExists, $"A company with the provided connection information already exists."));
             }
 
             try
@@ -125,7 +125,7 @@ namespace MiveNia.Exporter.Core.Company
             }
             catch (Exception ex)
             {
-                throw new RpcException(new Status(Grpc.Core.StatusCode.Internal, "Unable to save new connection string", ex));
+                throw new RpcException(new Status(global::Grpc.Core.StatusCode.Internal, "Unable to save new connection string", ex));
             }
 
             // A failed initialization is not an RPC error here; it comes back as a non-Ok status

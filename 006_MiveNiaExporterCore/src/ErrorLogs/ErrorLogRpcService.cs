@@ -57,7 +57,7 @@ namespace MiveNia.Exporter.Core.ErrorLogs
             // The sort column is only ever a whitelisted name, because it is put into the SQL text
             // directly. An empty or unknown column gives "Timestamp asc" or "Timestamp desc".
             var sqlSort = $"{(string.IsNullOrWhiteSpace(request.SortColumn) || !SortColumns.Contains(request.SortColumn) ? "Timestamp" : request.SortColumn)} {(request.SortAscending ? "asc" : "desc")}";
-            var errorLogs = await _errorLogRepository.ReadPageAsync(sqlw: sqlw, sort: sqlSort, pageSize: request.PageSize, startIndex: request.StartIndex, cancellationToken: context.CancellationToken).ConfigureAwait(false);
+            var errorLogs = await _errorLogRepository.ReadPageAsync(sqlw: sqlw, orderBy: sqlSort, pageSize: request.PageSize, startIndex: request.StartIndex, cancellationToken: context.CancellationToken).ConfigureAwait(false);
             response.ErrorLogs.AddRange(errorLogs.Select(log =>_mapper.Map<Protobuf.ErrorLog>(log)));
             // The count uses the same filter as the page, so TotalSize is the number of matches
             // across all pages.

@@ -16,5 +16,6 @@ namespace MiveNia.Exporter.Core.FluentMigrator
         public string DescriptionColumnName => "Description";
         public string UniqueIndexName => "UC_Version";
         public string AppliedOnColumnName => "AppliedOn";
+        public bool CreateWithPrimaryKey => false;
     }
 }

@@ -52,8 +52,8 @@ namespace MiveNia.Exporter.Core.Licensing
                 IntegrationId = group.Split(':')[1]
             };
 
-            // The job and the trigger share one identity per group, so scheduling the same group
-            // again collides with the stored job.
+            // The job and the trigger share one identity per group; scheduling the same group
+            // again replaces the stored job and trigger.
             var job = JobBuilder.Create<LicenseRefreshJob>()
                 .WithIdentity(nameof(LicenseRefreshJob), group)
                 .UsingJobData("displayName", "License Refresh")
@@ -67,7 +67,7 @@ namespace MiveNia.Exporter.Core.Licensing
                 .StartNow()
                 .Build();
 
-            await scheduler.ScheduleJob(job, trigger, cancellationToken)
+            await scheduler.ScheduleJob(job, new[] { trigger }, true, cancellationToken)
                 .ConfigureAwait(false);
         }
     }

@@ -104,7 +104,7 @@ namespace MiveNia.Exporter.Core.Quartz
         {
             var companyName = (group ?? string.Empty).Split(':')[0];
             if (!string.Equals(companyName, _companyContext.CompanyName, StringComparison.Ordinal))
-                throw new RpcException(new Status(StatusCode.PermissionDenied, "Job group does not belong to the current company"));
+                throw new RpcException(new Status(global::Grpc.Core.StatusCode.PermissionDenied, "Job group does not belong to the current company"));
         }
     }
 }

@@ -2,6 +2,7 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Diagnostics.HealthChecks;
 using System.Text.Json;
 using System.Text.Json.Serialization;
+using MiveNia.Exporter.Core.Json;
 
 namespace MiveNia.Exporter.Core.Utilities;
 

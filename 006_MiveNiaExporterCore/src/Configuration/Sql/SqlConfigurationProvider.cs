@@ -61,7 +61,7 @@ namespace MiveNia.Exporter.Core.Configuration.Sql
                     // Only the first row is used. Transient SQL errors are retried by the policy;
                     // any other error propagates out of Load.
                     var db = AsyncContext.Run(() => _policies.RetryTransient.ExecuteAsync(() =>
-                            _dapper.QueryAsync<TDb>(connection, query.Sql, commandTimeout: 30))).FirstOrDefault();
+                            _dapper.QueryAsync<TDb>(connection, query.Sql, commandTimeoutSeconds: 30))).FirstOrDefault();
 
                     // With no row, the defaults of TOpt are still published.
                     var domain = new TOpt();
