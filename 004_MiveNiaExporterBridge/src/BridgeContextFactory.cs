@@ -1,7 +1,6 @@
 using Microsoft.Extensions.Options;
 using MiveNia.Exporter.Bridge.UserSettings.Models.Configuration;
 using MiveNia.Exporter.Core.Company;
-using MiveNia.Exporter.Core.Exceptions;
 
 namespace MiveNia.Exporter.Bridge;
 

@@ -15,7 +15,6 @@ using MiveNia.Exporter.Bridge.Quartz;
 using MiveNia.Exporter.Bridge.UserSettings.Models.Configuration;
 using MiveNia.Exporter.Core;
 using MiveNia.Exporter.Core.Configuration;
-using MiveNia.Exporter.Core.Exceptions;
 using MiveNia.Exporter.Core.FluentMigrator;
 using MiveNia.Exporter.Core.Integrations;
 using MiveNia.Exporter.Core.Licensing;
@@ -71,13 +70,13 @@ public class BridgeInitializer : IntegrationInitializer, IBridgeInitializer
 
             var by = new SqlWhere("Integration", "=", Id);
             var tokens = await tokenRepo.ReadAsync(by, cancellationToken: cancellationToken).ConfigureAwait(false);
-            var refreshToken = tokens.Find(token => token.TokenType == OAuthTokenType.RefreshToken);
+            var refreshToken = tokens.Find(token => token.TokenType == OAuthTokenType.Refresh);
 
             // No stored refresh token fails without scheduling a retry.
             if (refreshToken == null)
             {
                 return OperationResult.GetFailureResult(
-                    StatusCode.BadRequest,
+                    StatusCode.NotAuthenticated,
                     message: null);
             }
 
@@ -94,7 +93,7 @@ public class BridgeInitializer : IntegrationInitializer, IBridgeInitializer
                 }
 
                 return OperationResult.GetFailureResult(
-                    StatusCode.BadRequest,
+                    StatusCode.NotAuthenticated,
                     message: null);
             }
 
@@ -102,10 +101,10 @@ public class BridgeInitializer : IntegrationInitializer, IBridgeInitializer
 
             var utcNow = _dateTimeOffsetProvider.UtcNow;
             // The access token record is created on first refresh if none exists yet.
-            var accessToken = tokens.Find(token => token.TokenType == OAuthTokenType.AccessToken) ?? new OAuthToken
+            var accessToken = tokens.Find(token => token.TokenType == OAuthTokenType.Access) ?? new OAuthToken
             {
                 Integration = Id,
-                TokenType = OAuthTokenType.AccessToken,
+                TokenType = OAuthTokenType.Access,
             };
 
             accessToken.Token = authResponse.AccessToken;
@@ -133,7 +132,7 @@ public class BridgeInitializer : IntegrationInitializer, IBridgeInitializer
             await ScheduleAuthRefreshJobAsync(companyName, cancellationToken: cancellationToken).ConfigureAwait(false);
 
             // Every exception leads to a retry one minute later, the same as other failures.
-            return OperationResult.GetResultForException(StatusCode.BadRequest, exception);
+            return OperationResult.GetResultForException(StatusCode.NotAuthenticated, exception);
         }
     }
 

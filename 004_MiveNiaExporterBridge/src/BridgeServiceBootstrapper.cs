@@ -64,7 +64,7 @@ public class BridgeServiceBootstrapper : IServiceDiscoveryBootstrapper
 
         services.AddSingleton(new SpSoftwareMap(Licensing.Data.SPSoftware.Bridge, "bridge"));
 
-        services.ConfigureHttpClient<IBusinessCentralClient, BusinessCentralClient>(3, 3);
+        services.ConfigureHttpClient<IBusinessCentralClient, BusinessCentralClient>(Integration.Id, 3, 3);
         services.AddSingleton<IBusinessCentralClientFactory, BusinessCentralClientFactory>();
     }
 }

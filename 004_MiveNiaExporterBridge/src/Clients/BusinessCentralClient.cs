@@ -17,6 +17,7 @@ using MiveNia.Exporter.Core;
 using MiveNia.Exporter.Core.Http;
 using MiveNia.Exporter.Core.OAuth;
 using MiveNia.Exporter.Core.OAuth.Models;
+using TokenResponse = MiveNia.Exporter.Core.OAuth.Models.TokenResponse;
 
 namespace MiveNia.Exporter.Bridge.Clients;
 
@@ -548,7 +549,7 @@ public class BusinessCentralClient : IBusinessCentralClient
                 }
                 return OperationResult.GetFailureResult<string>(errorMessage);
             }
-            return OperationResult.GetSuccessResult(jsonResult);
+            return OperationResult.GetSuccessResult<string>(jsonResult);
         }
         catch (OperationCanceledException)
         {

@@ -57,7 +57,7 @@ namespace MiveNia.Exporter.Bridge.Exporters
 
                 // A null Business_Central_Id marks a record not yet posted, so saving posted
                 // results back is what keeps a record from being sent twice.
-                var sqlWhere = new SqlWhere("Business_Central_Id", "IS NULL");
+                var sqlWhere = new SqlWhere(new SqlWhere("Business_Central_Id"), "IS NULL", new SqlWhere());
 
                 sqlWhere.And(filterDateColumnName, ">=", _integrationContext.IntegrationOptions.StartDate);
 

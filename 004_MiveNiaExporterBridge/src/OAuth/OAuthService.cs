@@ -57,7 +57,7 @@ public class OAuthService : Protobuf.OAuthService.OAuthServiceBase
 
 		var response = accessTokenResponse.Result!;
 		var now = _dateTimeOffsetProvider.UtcNow;
-		var where = new SqlWhere("Integration", value: "bridge");
+		var where = new SqlWhere("Integration", "=", "bridge");
 		var tokens = await _tokenRepository.ReadAsync(where).ConfigureAwait(false);
 		// Existing rows are reused so the integration keeps a single access token and a single
 		// refresh token; new rows are created only when none exist yet.

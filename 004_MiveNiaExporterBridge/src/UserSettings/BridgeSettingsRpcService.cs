@@ -65,9 +65,8 @@ namespace MiveNia.Exporter.Bridge.UserSettings
             // skipped and the list stays empty.
             switch (_initializer.GetStatus(_integrationContext.CompanyName).StatusCode)
             {
-                case Core.StatusCode.NotInitialized:
-                case Core.StatusCode.ResourceNotFound:
-                case Core.StatusCode.ResourceDeleted:
+                case Core.StatusCode.NotReady:
+                case Core.StatusCode.NotAuthenticated:
                     break;
 
                 default:
@@ -102,7 +101,7 @@ namespace MiveNia.Exporter.Bridge.UserSettings
             // IntegrationOptions.
             var currentTenantId = _integrationContext.IntegrationOptions.TenantId;
 
-            if (_initializer.GetStatus(_integrationContext.CompanyName).StatusCode == Core.StatusCode.Initialized)
+            if (_initializer.GetStatus(_integrationContext.CompanyName).StatusCode == Core.StatusCode.Ok)
             {
                 var currentClientId = _integrationContext.IntegrationOptions.ClientId;
                 var currentClientSecret = _integrationContext.IntegrationOptions.ClientSecret;
@@ -140,11 +139,11 @@ namespace MiveNia.Exporter.Bridge.UserSettings
 
             await _repo.SaveAsync(settings).ConfigureAwait(false);
 
-            ((ConfigurationRoot)_configuration).Reload();
+            ((IConfigurationRoot)_configuration).Reload();
 
-            // Status is read again here: it is not Initialized after a revoke or on first setup,
+            // Status is read again here: it is not Ok after a revoke or on first setup,
             // so initialization runs with the reloaded settings.
-            if (_initializer.GetStatus(_integrationContext.CompanyName).StatusCode != Core.StatusCode.Initialized)
+            if (_initializer.GetStatus(_integrationContext.CompanyName).StatusCode != Core.StatusCode.Ok)
             {
                 await _initializer.InitializeAsync(_integrationContext.CompanyName, context.CancellationToken).ConfigureAwait(false);
             }
@@ -154,7 +153,7 @@ namespace MiveNia.Exporter.Bridge.UserSettings
             var response = new SaveBridgeSettingsResponse
             {
                 Settings = _mapper.Map<BridgeSettingsDTO>(_integrationContext.IntegrationOptions),
-                HasValidAccessToken = _initializer.GetStatus(_integrationContext.CompanyName).StatusCode == Core.StatusCode.Initialized,
+                HasValidAccessToken = _initializer.GetStatus(_integrationContext.CompanyName).StatusCode == Core.StatusCode.Ok,
             };
 
             return response;

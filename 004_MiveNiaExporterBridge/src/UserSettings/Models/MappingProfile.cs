@@ -1,5 +1,7 @@
 using AutoMapper;
 
+using Google.Protobuf.WellKnownTypes;
+
 using MiveNia.Exporter.Bridge.Protobuf;
 using MiveNia.Exporter.Bridge.UserSettings.Models.Configuration;
 using MiveNia.Exporter.Bridge.UserSettings.Models.Db;
@@ -27,6 +29,12 @@ namespace MiveNia.Exporter.Bridge.UserSettings.Models
                 .ReverseMap();
 
             CreateMap<Company, BusinessCentralCompanyDTO>();
+
+            // StartDate travels as a protobuf Timestamp holding the calendar date at UTC midnight.
+            CreateMap<DateTime?, Timestamp>()
+                .ConvertUsing(s => s.HasValue ? Timestamp.FromDateTime(DateTime.SpecifyKind(s.Value, DateTimeKind.Utc)) : null);
+            CreateMap<Timestamp, DateTime?>()
+                .ConvertUsing(s => s == null ? null : s.ToDateTime());
         }
     }
 }

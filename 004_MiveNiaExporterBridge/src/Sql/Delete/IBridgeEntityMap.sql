@@ -1,0 +1,3 @@
+DELETE FROM [spexp].[BridgeEntityMap]
+WHERE InternalId = @InternalId
+  AND EntityType = @EntityType;

@@ -1,0 +1,67 @@
+SELECT
+    l.VCHRNMBR AS Voucher_Number,
+    CAST(l.DSTSQNUM AS int) AS Line_Num,
+    l.VENDORID AS Vendor_ID,
+    l.PYMTRMID AS Payment_Terms,
+    v.VENDNAME AS Vendor_Name,
+    l.DOCNUMBR AS Document_Number,
+    l.PSTGDATE AS GL_Posting_Date,
+    l.DOCDATE AS Document_Date,
+    CASE l.DOCTYPE
+        WHEN 1 THEN 'Invoice'
+        WHEN 2 THEN 'Finance Charge'
+        WHEN 3 THEN 'Miscellaneous Charge'
+        WHEN 4 THEN 'Return'
+        WHEN 5 THEN 'Credit Memo'
+    END AS Document_Type,
+    a.ACTNUMST AS Account_Number,
+    ga.ACTDESCR AS Account_Name,
+    gc.ACCATDSC AS Category,
+    CASE l.DISTTYPE
+        WHEN 1 THEN 'CASH'
+        WHEN 2 THEN 'PAY'
+        WHEN 3 THEN 'AVAIL'
+        WHEN 4 THEN 'TAKEN'
+        WHEN 5 THEN 'FREIGHT'
+        WHEN 6 THEN 'PURCH'
+        WHEN 7 THEN 'MISC'
+        WHEN 8 THEN 'TAX'
+        WHEN 9 THEN 'WRITEOFF'
+        WHEN 10 THEN 'OTHER'
+    END AS Distribution_Type,
+    CAST(l.DISTTYPE AS int) AS Distribution_Type_Num,
+    l.DEBITAMT - l.CRDTAMNT AS Amount,
+    c.ISOCURRC AS ISO_Currency,
+    x.XCHGRATE AS Exchange_Rate
+FROM (
+    SELECT
+        d.VCHRNMBR, d.DSTSQNUM, d.PSTGDATE, d.DSTINDX, d.DISTTYPE, d.DEBITAMT, d.CRDTAMNT, d.CURNCYID,
+        h.VENDORID, h.PYMTRMID, h.DOCNUMBR, h.DOCDATE, h.DOCTYPE
+    FROM dbo.PM10100 AS d WITH (NOLOCK)
+    JOIN dbo.PM20000 AS h WITH (NOLOCK)
+        ON h.VCHRNMBR = d.VCHRNMBR
+       AND h.DOCTYPE < 6
+    WHERE d.CNTRLTYP = 0
+    UNION ALL
+    SELECT
+        d.VCHRNMBR, d.DSTSQNUM, d.PSTGDATE, d.DSTINDX, d.DISTTYPE, d.DEBITAMT, d.CRDTAMNT, d.CURNCYID,
+        h.VENDORID, h.PYMTRMID, h.DOCNUMBR, h.DOCDATE, h.DOCTYPE
+    FROM dbo.PM30600 AS d WITH (NOLOCK)
+    JOIN dbo.PM30200 AS h WITH (NOLOCK)
+        ON h.VCHRNMBR = d.VCHRNMBR
+       AND h.DOCTYPE < 6
+    WHERE d.CNTRLTYP = 0
+) AS l
+LEFT JOIN dbo.PM00200 AS v WITH (NOLOCK)
+    ON v.VENDORID = l.VENDORID
+LEFT JOIN dbo.GL00105 AS a WITH (NOLOCK)
+    ON a.ACTINDX = l.DSTINDX
+LEFT JOIN dbo.GL00100 AS ga WITH (NOLOCK)
+    ON ga.ACTINDX = l.DSTINDX
+LEFT JOIN dbo.GL00102 AS gc WITH (NOLOCK)
+    ON gc.ACCATNUM = ga.ACCATNUM
+LEFT JOIN DYNAMICS.dbo.MC40200 AS c WITH (NOLOCK)
+    ON c.CURNCYID = l.CURNCYID
+LEFT JOIN dbo.MC020103 AS x WITH (NOLOCK)
+    ON x.VCHRNMBR = l.VCHRNMBR
+   AND x.DOCTYPE = l.DOCTYPE
