@@ -72,9 +72,14 @@ namespace MiveNia.Exporter.AnalyticsCloud
         /// </summary>
         public async override Task<Dictionary<string, object>> GetHealthCheckData(string companyName)
         {
-            await Task.CompletedTask.ConfigureAwait(false);
-
             var dict = new Dictionary<string, object>();
+            // The reports read the tables and triggers the migrations install, so a company that
+            // has not reached Ok (or has no reachable database) reports no data.
+            if (GetStatus(companyName).StatusCode != StatusCode.Ok)
+            {
+                return dict;
+            }
+
             var docTypeReports = await _validationReportService.GetDocumentTypeReports(companyName).ConfigureAwait(false);
             // Each report is round-tripped through JSON into a dictionary so that extra keys can
             // be added per type below. The values come back as JsonElement, not their original
@@ -85,9 +90,11 @@ namespace MiveNia.Exporter.AnalyticsCloud
             var missingTransitions = await _validationReportService.FindMissingTransitions(companyName).ConfigureAwait(false);
             var missingTransitionsByDt = missingTransitions.GroupBy(z => z.DocumentType).ToDictionary(z => z.Key, z => z.Count());
             // For example, three missing transitions for one document type set that type's
-            // TotalMissingTransitions to 3. Types with no missing transitions get no such key.
+            // TotalMissingTransitions to 3. Types with no missing transitions get no such key; a
+            // type with no report row gets an entry holding only this key.
             foreach (var item in missingTransitionsByDt)
             {
+                docTypes.TryAdd(item.Key, new Dictionary<string, object>());
                 docTypes[item.Key]["TotalMissingTransitions"] = item.Value;
             }
             dict.Add("Doc Types", docTypes);
@@ -113,7 +120,7 @@ namespace MiveNia.Exporter.AnalyticsCloud
 
             if (string.IsNullOrWhiteSpace(options.Token) || string.IsNullOrWhiteSpace(options.CompanyId))
             {
-                return OperationResult.GetFailureResult(StatusCode.AUTHENTICATION_FAILURE, "Token and Company Id are required.");
+                return OperationResult.GetFailureResult(StatusCode.NotAuthenticated, "Token and Company Id are required.");
             }
 
             var ingressClient = _ingressClientFactory.Create(companyName);
@@ -122,7 +129,7 @@ namespace MiveNia.Exporter.AnalyticsCloud
             {
                 await ingressClient.PostEvents(new List<EventExport.Clients.Models.Event<EventExport.Clients.Models.DocumentCreatedEventDetail>>(), cancellationToken).ConfigureAwait(false);
                 
-                return OperationResult.GetSuccessResult(StatusCode.SUCCESS);
+                return OperationResult.GetSuccessResult(StatusCode.Ok);
             }
             catch (HttpRequestException<AnalyticsCloud.Clients.Models.IngressResponse> ex)
             {
@@ -131,22 +138,22 @@ namespace MiveNia.Exporter.AnalyticsCloud
                 // error detail.
                 if (ex.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                 {
-                    return OperationResult.GetFailureResult(StatusCode.AUTHENTICATION_FAILURE, ex.Result.Detail);
+                    return OperationResult.GetFailureResult(StatusCode.NotAuthenticated, ex.Result.Detail);
                 }
                 else if (ex.StatusCode == System.Net.HttpStatusCode.Forbidden)
                 {
-                    return OperationResult.GetFailureResult(StatusCode.INVALID_PERMISSIONS, ex.Result.Detail);
+                    return OperationResult.GetFailureResult(StatusCode.Unauthorized, ex.Result.Detail);
                 }
                 else
                 {
-                    return OperationResult.GetFailureResult(StatusCode.AUTHENTICATION_FAILURE, ex.Result.Detail);
+                    return OperationResult.GetFailureResult(StatusCode.NotAuthenticated, ex.Result.Detail);
                 }
             }
             catch (System.Net.Http.HttpRequestException ex)
             {
                 // Other HttpRequestException failures, such as connection errors, report the
                 // exception message. Any other exception type propagates to the caller.
-                return OperationResult.GetFailureResult(StatusCode.AUTHENTICATION_FAILURE, ex.Message);
+                return OperationResult.GetFailureResult(StatusCode.NotAuthenticated, ex.Message);
             }
         }
 

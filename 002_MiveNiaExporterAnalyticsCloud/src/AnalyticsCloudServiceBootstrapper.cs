@@ -50,7 +50,7 @@ namespace MiveNia.Exporter.AnalyticsCloud
 
             // Maps the licensed product to "analytics-cloud", the same string as
             // AnalyticsCloudInitializer.Id.
-            services.AddSingleton(new SpSoftwareMap(SPSoftware.SPAnalyticsCloud, "analytics-cloud"));
+            services.AddSingleton(new SpSoftwareMap(SPSoftware.AnalyticsCloud, "analytics-cloud"));
 
             services.BootstrapFrom<EventExportServiceBootstrapper>();
             services.BootstrapFrom<SystemSyncServiceBootstrapper>();

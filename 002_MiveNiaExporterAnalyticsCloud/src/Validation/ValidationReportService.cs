@@ -65,7 +65,8 @@ public class ValidationReportService : IValidationReportService
         };
         // The three queries run one after another on the same open connection.
         var audits = await _dapperWrapper.QueryAsync<AuditLog>(conn, sql, parameters).ConfigureAwait(false);
-        sql = await _embeddedResourceReader.GetEmbeddedResourceAsync("Document.sql").ConfigureAwait(false);
+        // "Document.sql" alone is also the end of other resources' names (e.g. SalesDocument.sql).
+        sql = await _embeddedResourceReader.GetEmbeddedResourceAsync("Validation.Document.sql").ConfigureAwait(false);
         // Null when no row matches the document number, so the report then carries a null
         // Document.
         var document = await _dapperWrapper.QueryFirstOrDefaultAsync<Document>(conn, sql, parameters).ConfigureAwait(false);

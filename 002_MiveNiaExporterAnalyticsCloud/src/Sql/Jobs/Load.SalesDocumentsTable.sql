@@ -1,0 +1,32 @@
+-- Sales documents for the Sales Document Sync: open documents (SOP10100) and history (SOP30200).
+SELECT
+    [SOPTYPE] = CAST(d.SOPTYPE AS SMALLINT),
+    d.SOPNUMBE,
+    d.DOCID,
+    d.DOCDATE,
+    d.CUSTNMBR,
+    d.CUSTNAME,
+    d.SLPRSNID,
+    d.BACHNUMB,
+    d.SUBTOTAL,
+    d.DOCAMNT,
+    d.CREATDDT,
+    [VOIDSTTS] = CAST(d.VOIDSTTS AS SMALLINT),
+    [IsOpen] = CAST(1 AS BIT)
+FROM dbo.SOP10100 d WITH (NOLOCK)
+UNION ALL
+SELECT
+    [SOPTYPE] = CAST(h.SOPTYPE AS SMALLINT),
+    h.SOPNUMBE,
+    h.DOCID,
+    h.DOCDATE,
+    h.CUSTNMBR,
+    h.CUSTNAME,
+    h.SLPRSNID,
+    h.BACHNUMB,
+    h.SUBTOTAL,
+    h.DOCAMNT,
+    h.CREATDDT,
+    [VOIDSTTS] = CAST(h.VOIDSTTS AS SMALLINT),
+    [IsOpen] = CAST(0 AS BIT)
+FROM dbo.SOP30200 h WITH (NOLOCK)

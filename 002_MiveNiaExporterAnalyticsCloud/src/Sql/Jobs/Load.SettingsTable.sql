@@ -1,0 +1,10 @@
+-- Sales document ID setup for the Settings Sync (SOP40200).
+SELECT
+    [SOPTYPE] = CAST(s.SOPTYPE AS SMALLINT),
+    s.DOCID,
+    s.USDOCID1,
+    s.USDOCID2,
+    [USPFULPR] = CAST(s.USPFULPR AS SMALLINT),
+    [ALLOCABY] = CAST(s.ALLOCABY AS SMALLINT),
+    s.COMMNTID
+FROM dbo.SOP40200 s WITH (NOLOCK)
