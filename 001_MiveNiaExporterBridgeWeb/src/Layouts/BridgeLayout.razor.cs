@@ -39,7 +39,7 @@ namespace MiveNia.Exporter.Bridge.Web.Layouts
 		{
 			// A failed database update replaces the navigation and page body with the error and a
 			// retry button. The early return keeps the authorized view from rendering.
-			if (InitStatus?.StatusCode == StatusCode.Failed)
+			if (InitStatus?.StatusCode == StatusCode.MigrationError)
 			{
 				builder.OpenElement(0, "span");
 				builder.AddContent(1, "Database update failed: " + InitStatus?.ErrorMessage);

@@ -8,7 +8,10 @@ public class MappingProfile : Profile
     public MappingProfile()
     {
         // ReverseMap maps in both directions: from the DTO after a load and to the DTO for a save.
+        // Protobuf strings refuse null, so unset members are left at their empty default when
+        // sending.
         CreateMap<AnalyticsCloudSettingsDTO, AnalyticsCloudSettings>()
-            .ReverseMap();
+            .ReverseMap()
+            .ForAllMembers(o => o.Condition((s, d, m) => m != null));
     }
 }

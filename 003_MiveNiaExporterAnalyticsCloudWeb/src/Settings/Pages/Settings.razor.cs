@@ -113,6 +113,16 @@ public class Settings : FluxorComponent
                 card.OpenComponent<MudCardActions>(56);
                 card.AddAttribute(57, "ChildContent", (RenderFragment)(actions =>
                 {
+                    // Opens the event-history export modal rendered below the form.
+                    actions.OpenComponent<MudButton>(67);
+                    actions.AddAttribute(68, "Variant", Variant.Outlined);
+                    actions.AddAttribute(69, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, OnExportEventHistoryClicked));
+                    actions.AddAttribute(70, "ChildContent", (RenderFragment)(button =>
+                    {
+                        button.AddMarkupContent(71, "Export Event History");
+                    }));
+                    actions.CloseComponent();
+
                     actions.OpenComponent<MudButton>(58);
                     actions.AddAttribute(59, "ButtonType", ButtonType.Submit);
                     actions.AddAttribute(60, "Variant", Variant.Filled);

@@ -79,9 +79,9 @@ public class AnalyticsCloudSettingsEffects
         // a reload is dispatched.
         var selectedCompany = _companySelectionState.Value.Items.Find(z => z.Name == action.CompanyName);
         var integration = selectedCompany?.Integrations.Find(z => z.Id == "analytics-cloud");
-        var isActive = integration?.InitializationStatus.StatusCode == StatusCode.Success;
+        var isActive = integration?.InitializationStatus.StatusCode == StatusCode.Ok;
 
-        // An integration whose initialization status is Success needs no reload.
+        // An integration whose initialization status is Ok needs no reload.
         if (isActive)
         {
             return Task.CompletedTask;

@@ -295,7 +295,7 @@ public class Settings : FluxorComponent
         fields.AddAttribute(43, "For", (Expression<Func<DateTime?>>)(() => State.Value.BridgeSettings.StartDate));
         fields.AddAttribute(44, "Class", "mt-3");
         fields.AddAttribute(45, "Editable", true);
-        fields.AddAttribute(46, "DisableToolbar", true);
+        fields.AddAttribute(46, "ShowToolbar", false);
         fields.AddAttribute(47, "Date", State.Value.BridgeSettings.StartDate);
         fields.AddAttribute(48, "DateChanged", EventCallback.Factory.Create<DateTime?>(this, value => State.Value.BridgeSettings.StartDate = value));
         fields.CloseComponent();

@@ -89,6 +89,8 @@ public class CompanySelector : FluxorComponent
             if (CompanySelectionState.Value.Items.Count == 0)
             {
                 ShowAddCompanyModal();
+                // The flag is set after rendering, so render again to show the modal.
+                StateHasChanged();
             }
 
             // Cleared whether or not the modal was shown, so a user who later removes every
@@ -301,6 +303,7 @@ public class CompanySelector : FluxorComponent
             builder.AddAttribute(8, "class", "small");
             builder.AddContent(9, CompanySelectionState.Value.SelectedCompanyName);
             builder.CloseElement();
+            RenderSelectedCompanyStatus(builder, 17);
             builder.CloseElement();
             builder.AddMarkupContent(10, SwitchCompanyArrowMarkup);
             builder.CloseElement();
@@ -315,6 +318,21 @@ public class CompanySelector : FluxorComponent
         RenderMenuItem(builder, 16, "Add Company", ShowAddCompanyModal);
 
         builder.CloseElement();
+    }
+
+    /// <summary>
+    /// Shows the selected company's status code and, when set, its error message.
+    /// </summary>
+    private void RenderSelectedCompanyStatus(RenderTreeBuilder builder, int sequence)
+    {
+        var status = CompanySelectionState.Value.SelectedCompany?.InitializationStatus;
+
+        builder.OpenRegion(sequence);
+        builder.OpenElement(0, "span");
+        builder.AddAttribute(1, "class", "small company-status");
+        builder.AddContent(2, string.IsNullOrWhiteSpace(status?.ErrorMessage) ? status?.StatusCode.ToString() : $"{status.StatusCode}: {status.ErrorMessage}");
+        builder.CloseElement();
+        builder.CloseRegion();
     }
 
     /// <summary>
@@ -484,8 +502,8 @@ public class CompanySelector : FluxorComponent
             contentBuilder.OpenComponent<MudCheckBox<bool>>(32);
             contentBuilder.AddAttribute(33, "Label", "Use Windows Auth");
             contentBuilder.AddAttribute(34, "For", (Expression<Func<bool>>)(() => _addCompanyModel.UseWindowsAuth));
-            contentBuilder.AddAttribute(35, "Checked", _addCompanyModel.UseWindowsAuth);
-            contentBuilder.AddAttribute(36, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => _addCompanyModel.UseWindowsAuth = value));
+            contentBuilder.AddAttribute(35, "Value", _addCompanyModel.UseWindowsAuth);
+            contentBuilder.AddAttribute(36, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => _addCompanyModel.UseWindowsAuth = value));
             contentBuilder.CloseComponent();
         }));
         builder.CloseComponent();
@@ -534,8 +552,8 @@ public class CompanySelector : FluxorComponent
             contentBuilder.OpenComponent<MudCheckBox<bool>>(0);
             contentBuilder.AddAttribute(1, "Label", "Also remove Exporter database objects");
             contentBuilder.AddAttribute(2, "For", (Expression<Func<bool>>)(() => _removeCompanyModel.DeleteExporterData));
-            contentBuilder.AddAttribute(3, "Checked", _removeCompanyModel.DeleteExporterData);
-            contentBuilder.AddAttribute(4, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => _removeCompanyModel.DeleteExporterData = value));
+            contentBuilder.AddAttribute(3, "Value", _removeCompanyModel.DeleteExporterData);
+            contentBuilder.AddAttribute(4, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => _removeCompanyModel.DeleteExporterData = value));
             contentBuilder.CloseComponent();
         }));
         builder.CloseComponent();

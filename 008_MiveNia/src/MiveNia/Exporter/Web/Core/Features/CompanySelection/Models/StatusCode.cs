@@ -12,4 +12,12 @@ public enum StatusCode
     NotAuthenticated,
     Unauthorized,
     SchedulerError,
+    /// <summary>
+    /// UI only (no twin in the server's enum): no connection for this company or integration.
+    /// </summary>
+    NoConnection,
+    /// <summary>
+    /// UI only (no twin in the server's enum): the integration is in conflict.
+    /// </summary>
+    Conflicted,
 }

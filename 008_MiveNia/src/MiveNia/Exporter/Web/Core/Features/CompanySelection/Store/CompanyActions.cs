@@ -24,3 +24,18 @@ public record RemoveCompanyFailureAction : FailureAction
 {
 
 }
+
+public record TestConnectionFailureAction : FailureAction
+{
+
+}
+
+public record RefreshLicensesFailureAction : FailureAction
+{
+
+}
+
+public record ReinitializeCompanyFailureAction : FailureAction
+{
+
+}

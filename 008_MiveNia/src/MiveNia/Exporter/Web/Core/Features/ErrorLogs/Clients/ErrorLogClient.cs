@@ -2,7 +2,7 @@ using AutoMapper;
 using Fluxor;
 using MiveNia.Exporter.Protobuf;
 using MiveNia.Exporter.Web.Core.Features.CompanySelection.Store;
-using MiveNia.Exporter.Web.Core.Features.ErrorLogs.Models;
+using ErrorLog = MiveNia.Exporter.Web.Core.Features.ErrorLogs.Models.ErrorLog;
 
 namespace MiveNia.Exporter.Web.Core.Features.ErrorLogs.Clients;
 

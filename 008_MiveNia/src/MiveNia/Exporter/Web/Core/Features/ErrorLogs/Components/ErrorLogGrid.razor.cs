@@ -51,7 +51,7 @@ public partial class ErrorLogGrid : FluxorComponent
         _table.ReloadServerData();
     }
 
-    private async Task<TableData<ErrorLog>> LoadErrorLogsAsync(TableState tableState)
+    private async Task<TableData<ErrorLog>> LoadErrorLogsAsync(TableState tableState, CancellationToken cancellationToken)
     {
         (string sort, bool ascending) = tableState.SortDirection switch
         {
@@ -88,7 +88,8 @@ public partial class ErrorLogGrid : FluxorComponent
                 sort,
                 ascending,
                 pageSize,
-                startIndex)
+                startIndex,
+                cancellationToken)
                 .ConfigureAwait(false);
             
             currentPage = currentPageItems.ToList();
