@@ -35,7 +35,9 @@ public class CompanyAuthenticationStateProvider : AuthenticationStateProvider, I
 	public override Task<AuthenticationState> GetAuthenticationStateAsync()
     {
 		// No selection or an unknown name leaves claims null, giving an anonymous principal.
-		var company = _companySelectionState.Value.Items.Find(z => z.Name == _selectedCompany);
+		// The store's selection is read, not the name kept above: reducers run before action
+		// subscribers, so a page rendered for the new selection already sees its claims.
+		var company = _companySelectionState.Value.Items.Find(z => z.Name == _companySelectionState.Value.SelectedCompanyName);
 		// Each integration that is neither NoConnection nor Unlicensed yields one claim carrying
 		// its Id.
 		var claims = company?.Integrations
