@@ -18,12 +18,14 @@ public class SqlConfigurationProviderTests
         public Guid Id { get; set; }
         public string ApiUrl { get; set; }
         public int BatchSize { get; set; }
+        public DateTime? StartDate { get; set; }
     }
 
     public class TestOptions
     {
         public string ApiUrl { get; set; } = "https://default";
         public int BatchSize { get; set; } = 100;
+        public DateTime? StartDate { get; set; }
     }
 
     [Fact]
@@ -35,7 +37,8 @@ public class SqlConfigurationProviderTests
             var table = new DataTable();
             table.Columns.Add("ApiUrl", typeof(string));
             table.Columns.Add("BatchSize", typeof(int));
-            table.Rows.Add("https://tenant", 25);
+            table.Columns.Add("StartDate", typeof(DateTime));
+            table.Rows.Add("https://tenant", 25, DBNull.Value);
             return table;
         };
         var mapper = new MapperConfiguration(z => z.CreateMap<TestSettings, TestOptions>()).CreateMapper();
@@ -52,5 +55,8 @@ public class SqlConfigurationProviderTests
         Assert.Equal("https://tenant", url);
         Assert.True(provider.TryGet("TestOptions:acme:BatchSize", out var size));
         Assert.Equal("25", size);
+        // A nullable column left empty is published without a value.
+        Assert.True(provider.TryGet("TestOptions:acme:StartDate", out var startDate));
+        Assert.Null(startDate);
     }
 }

@@ -72,7 +72,7 @@ namespace MiveNia.Exporter.Core.Configuration.Sql
                     // "ExportSettings:acme:PageSize".
                     var prefix = $"{typeof(TOpt).Name}:{company}";
                     foreach (var prop in domain?.GetType().GetProperties() ?? Array.Empty<PropertyInfo>())
-                        Data.Add($"{prefix}:{prop.Name}", prop.GetValue(domain).ToString());
+                        Data.Add($"{prefix}:{prop.Name}", prop.GetValue(domain)?.ToString());
                 }
             }
         }
