@@ -1,6 +1,8 @@
 using Bunit;
 using Xunit;
+using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
+using MiveNia.Exporter.Web.Core.Auth.Components;
 using Microsoft.Extensions.DependencyInjection;
 using MiveNia.Exporter.Protobuf;
 using MiveNia.Exporter.Web.Core.Features.CompanySelection.Components;
@@ -93,6 +95,23 @@ public class WebCoreTests
 
         ctx.Dispatcher.Dispatch(new SelectCompanyAction("Beta"));
         Assert.Empty((await provider.GetAuthenticationStateAsync()).User.Claims);
+    }
+
+    [Theory]
+    [InlineData("bridge/settings", "http://localhost/bridge/settings")]
+    [InlineData("", "http://localhost/analytics-cloud")]
+    public void RedirectKeepsAnAuthorizedPageAndOtherwiseOpensTheFirstAuthorizedIntegration(string path, string expected)
+    {
+        using var ctx = new WebContext();
+        ctx.Companies.Companies.Add(WebContext.Company("Acme", ("bridge", StatusCode.Ok), ("analytics-cloud", StatusCode.Ok)));
+        ctx.Dispatcher.Dispatch(new ListCompaniesAction());
+        WebContext.Until(() => ctx.Selection.SelectedCompanyName == "Acme");
+        var navigation = ctx.Services.GetRequiredService<NavigationManager>();
+        navigation.NavigateTo(path);
+
+        ctx.Render<RedirectToIntegrationPage>();
+
+        Assert.Equal(expected, navigation.Uri);
     }
 
     [Fact]
