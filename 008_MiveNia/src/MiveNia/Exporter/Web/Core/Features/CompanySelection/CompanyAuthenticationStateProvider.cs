@@ -9,16 +9,14 @@ public class CompanyAuthenticationStateProvider : AuthenticationStateProvider, I
 {
 	private readonly IActionSubscriber _actionSubscriber;
 	private readonly IState<CompanySelectionState> _companySelectionState;
-	private string? _selectedCompany;
 
 	public CompanyAuthenticationStateProvider(IActionSubscriber actionSubscriber,
 		IState<CompanySelectionState> companySelectionState)
     {
         _actionSubscriber = actionSubscriber;
-		// Only the name is kept here; claims are recomputed from the store on every read.
+		// Nothing is kept here; claims are recomputed from the store's selection on every read.
 		_actionSubscriber.SubscribeToAction<SelectCompanyAction>(this, action =>
 		{
-			_selectedCompany = action.CompanyName;
 			NotifyStateChanged();
 		});
 		// Recomputes claims for the same selection, picking up changed integration statuses.
@@ -35,9 +33,9 @@ public class CompanyAuthenticationStateProvider : AuthenticationStateProvider, I
 	public override Task<AuthenticationState> GetAuthenticationStateAsync()
     {
 		// No selection or an unknown name leaves claims null, giving an anonymous principal.
-		// The store's selection is read, not the name kept above: reducers run before action
-		// subscribers, so a page rendered for the new selection already sees its claims.
-		var company = _companySelectionState.Value.Items.Find(z => z.Name == _companySelectionState.Value.SelectedCompanyName);
+		// Reducers run before action subscribers, so a page rendered for the new selection
+		// already sees its claims.
+		var company = _companySelectionState.Value.SelectedCompany;
 		// Each integration that is neither NoConnection nor Unlicensed yields one claim carrying
 		// its Id.
 		var claims = company?.Integrations
