@@ -20,8 +20,9 @@ public class Startup
         services.BootstrapFrom<CoreServiceBootstrapper>();
         services.BootstrapFrom<BridgeServiceBootstrapper>();
         services.BootstrapFrom<AnalyticsCloudServiceBootstrapper>();
-        // Core's own hosted service starts the Quartz scheduler; without it no job runs.
-        MiveNia.Exporter.Core.Quartz.ServiceCollectionExtensions.AddQuartzHostedService(services);
+        // Core's own hosted service starts the Quartz scheduler; without it no job runs. A stop
+        // waits for running jobs, which Core's interrupt setting cancels.
+        MiveNia.Exporter.Core.Quartz.ServiceCollectionExtensions.AddQuartzHostedService(services, options => options.WaitForJobsToComplete = true);
     }
 
     public void Configure(IApplicationBuilder app)

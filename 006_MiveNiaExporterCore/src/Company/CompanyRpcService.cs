@@ -69,6 +69,7 @@ namespace MiveNia.Exporter.Core.Company
                 UserID = request.Company.User,
                 Password = request.Company.Password,
                 ApplicationName = App.ApplicationName,
+                TrustServerCertificate = true,
             };
 
             try
@@ -99,6 +100,7 @@ namespace MiveNia.Exporter.Core.Company
                 UserID = request.NewCompany.User,
                 Password = request.NewCompany.Password,
                 ApplicationName = App.ApplicationName,
+                TrustServerCertificate = true,
             };
 
             // Both duplicate checks run before anything is saved, so a rejected request leaves the

@@ -79,12 +79,13 @@ public class JobTests
     }
 
     [Theory]
-    [InlineData(5, new[] { 2, 2, 1 })]
-    [InlineData(4, new[] { 2, 2 })]
-    [InlineData(0, new int[0])]
-    public async Task Table_sync_sends_every_page(int rowCount, int[] pageSizes)
+    [InlineData(5, 2, new[] { 2, 2, 1 })]
+    [InlineData(4, 2, new[] { 2, 2 })]
+    [InlineData(0, 2, new int[0])]
+    [InlineData(0, 0, new int[0])]
+    public async Task Table_sync_sends_every_page(int rowCount, int batchSize, int[] pageSizes)
     {
-        var options = AC.Options(batchSize: 2);
+        var options = AC.Options(batchSize);
         var repo = new FakeRepository<CustomersTable>();
         repo.Rows.AddRange(Enumerable.Range(1, rowCount).Select(i => new CustomersTable { CUSTNMBR = $"C{i}" }));
         var handler = StubHandler.Ok();

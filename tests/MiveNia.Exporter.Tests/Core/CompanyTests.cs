@@ -63,6 +63,7 @@ public class CompanyTests
         Assert.Contains("MigrateUp", core.Migrations.Calls);
         var saved = (string)JObject.Parse(File.ReadAllText(CoreHarness.SettingsPath))["Companies"][name]["ConnectionString"];
         Assert.Contains("sql9", saved);
+        Assert.Contains("Trust Server Certificate=True", saved);
         Assert.Contains($"Application Name=\"{MiveNia.Exporter.Core.App.ApplicationName}\"", saved);
         Assert.True(core.CompanyInitializer.Exists(name));
 
@@ -86,6 +87,19 @@ public class CompanyTests
 
         Assert.False(response.Connected);
         Assert.False(string.IsNullOrWhiteSpace(response.ErrorMessage));
+    }
+
+    [Fact]
+    public async Task TestConnection_Connects_TrustingTheServerCertificate()
+    {
+        using var core = new CoreHarness();
+        var request = new TestConnectionRequest { Company = new NewCompanyDTO { SqlServer = "sql1", Database = "db", User = "sa", Password = "x" } };
+
+        var response = await core.CreateCompanyService().TestConnection(request, new TestServerCallContext());
+
+        Assert.True(response.Connected);
+        var builder = new Microsoft.Data.SqlClient.SqlConnectionStringBuilder(Assert.Single(core.Db.ConnectionStrings));
+        Assert.Equal(("sql1", "db", true), (builder.DataSource, builder.InitialCatalog, builder.TrustServerCertificate));
     }
 
     [Fact]

@@ -74,7 +74,12 @@ public sealed class FakeDbConnectionFactory : IDbConnectionFactory
 {
     public FakeDbConnection Connection { get; } = new();
     public bool Fail { get; set; }
-    public DbConnection OpenConnection(string connectionString) => Fail ? throw new InvalidOperationException("no server") : Connection;
+    public List<string> ConnectionStrings { get; } = new();
+    public DbConnection OpenConnection(string connectionString)
+    {
+        ConnectionStrings.Add(connectionString);
+        return Fail ? throw new InvalidOperationException("no server") : Connection;
+    }
     public Task<DbConnection> OpenConnectionAsync(string connectionString, CancellationToken cancellationToken = default) => Task.FromResult(OpenConnection(connectionString));
 }
 

@@ -2,6 +2,9 @@ using Grpc.Net.Client;
 using Grpc.Net.Client.Web;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Options;
+using MiveNia.Exporter.Core.Quartz;
 using MiveNia.Exporter.Protobuf;
 using Xunit;
 
@@ -28,5 +31,7 @@ public class ServiceStartTests
         var company = Assert.Single(response.Companies);
         Assert.Equal("TWO", company.Name);
         Assert.NotEqual(StatusCode.Ok, company.InitializationStatus.StatusCode);
+        // A stop waits for running jobs.
+        Assert.True(factory.Services.GetRequiredService<IOptions<QuartzHostedServiceOptions>>().Value.WaitForJobsToComplete);
     }
 }

@@ -10,7 +10,6 @@ audits AS (
         Batch = RTRIM(a.Batch),
         PreviousBatch = RTRIM(LAG(a.Batch) OVER (PARTITION BY a.OrderNumber ORDER BY a.AuditDateTime))
     FROM dbo.spAuditLog a WITH (NOLOCK)
-    WHERE a.AuditDateTime >= @startDate
 )
 SELECT
         [Id] = CAST(0 AS BIGINT),
@@ -38,5 +37,5 @@ SELECT
     LEFT JOIN dbo.RM00301 s WITH (NOLOCK) ON s.SLPRSNID = d.SLPRSNID
     OUTER APPLY (SELECT TOP (1) INET1 = LEFT(INET1, CHARINDEX(';', INET1 + ';') - 1) FROM dbo.SY01200 WITH (NOLOCK)
         WHERE Master_Type = 'SLP' AND Master_ID = d.SLPRSNID ORDER BY ADRSCODE) e
-    WHERE t.PreviousBatch IS NOT NULL AND t.PreviousBatch <> t.Batch
+    WHERE t.AuditDateTime >= @startDate AND t.PreviousBatch IS NOT NULL AND t.PreviousBatch <> t.Batch
     ORDER BY [TimeStamp];

@@ -43,7 +43,7 @@ namespace MiveNia.Exporter.AnalyticsCloud.SystemSync.Quartz
             var orderBy = string.Join(", ", KeyAttribute.GetKeyNames<TTable>());
             var queryTime = _dateTimeOffsetProvider.UtcNow;
 
-            // Row numbers start at 1; a short page is the last one.
+            // Row numbers start at 1; a short or empty page is the last one.
             var startIndex = 1;
             var total = 0;
             List<TTable> page;
@@ -59,7 +59,7 @@ namespace MiveNia.Exporter.AnalyticsCloud.SystemSync.Quartz
                 total += page.Count;
                 startIndex += pageSize;
             }
-            while (page.Count == pageSize);
+            while (page.Count > 0 && page.Count == pageSize);
 
             _logger.LogDebug($"Synced {total} {typeof(TTable).Name} rows.");
         }

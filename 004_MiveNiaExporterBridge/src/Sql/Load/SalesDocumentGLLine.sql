@@ -36,9 +36,17 @@ FROM (
             WHEN 11 THEN 'FREIGHT'
             WHEN 12 THEN 'MISC'
             WHEN 13 THEN 'TAXES'
-            WHEN 14 THEN 'FNCHG'
-            WHEN 15 THEN 'COGS'
-            WHEN 16 THEN 'INV'
+            WHEN 14 THEN 'COGS'
+            WHEN 15 THEN 'INV'
+            WHEN 16 THEN 'FNCHG'
+            WHEN 17 THEN 'RETURNS'
+            WHEN 18 THEN 'DRMEMO'
+            WHEN 19 THEN 'CRMEMO'
+            WHEN 20 THEN 'SERVICE'
+            WHEN 21 THEN 'WRNTYEXP'
+            WHEN 22 THEN 'WRNTYSALES'
+            WHEN 23 THEN 'COMMEXP'
+            WHEN 24 THEN 'COMMPAY'
         END AS Distribution_Type,
         r.SEQNUMBR AS Sequence_Num,
         r.DSTINDX AS Account_Index,
@@ -86,9 +94,17 @@ FROM (
             WHEN 11 THEN 'FREIGHT'
             WHEN 12 THEN 'MISC'
             WHEN 13 THEN 'TAXES'
-            WHEN 14 THEN 'FNCHG'
-            WHEN 15 THEN 'COGS'
-            WHEN 16 THEN 'INV'
+            WHEN 14 THEN 'COGS'
+            WHEN 15 THEN 'INV'
+            WHEN 16 THEN 'FNCHG'
+            WHEN 17 THEN 'RETURNS'
+            WHEN 18 THEN 'DRMEMO'
+            WHEN 19 THEN 'CRMEMO'
+            WHEN 20 THEN 'SERVICE'
+            WHEN 21 THEN 'WRNTYEXP'
+            WHEN 22 THEN 'WRNTYSALES'
+            WHEN 23 THEN 'COMMEXP'
+            WHEN 24 THEN 'COMMPAY'
         END,
         r.SEQNUMBR,
         r.DSTINDX,
