@@ -43,8 +43,8 @@ public class WebCoreTests
         var cut = ctx.Render<CompanySelector>();
 
         cut.WaitForAssertion(() => cut.Find(".create-company"));
+        // The company name, which a connection test does not need, is never typed in.
         var inputs = cut.FindAll("input");
-        inputs[0].Change("Acme");
         inputs[1].Change("sql.example");
         inputs[2].Change("GP");
         cut.Find("input[type=checkbox]").Change(true);
@@ -53,6 +53,7 @@ public class WebCoreTests
         WebContext.Until(() => ctx.Selection.Message == "server not found");
         var request = Assert.IsType<TestConnectionRequest>(Assert.Single(ctx.Companies.Requests));
         Assert.True(request.Company.UseWindowsAuth);
+        Assert.Equal(("", "sql.example"), (request.Company.CompanyName, request.Company.SqlServer));
     }
 
     [Fact]

@@ -11,7 +11,9 @@ public class MappingProfile : Profile
 {
     public MappingProfile()
     {
-        CreateMap<NewCompany, NewCompanyDTO>();
+        // Protobuf string setters refuse null, so fields left empty keep their defaults.
+        CreateMap<NewCompany, NewCompanyDTO>()
+            .ForAllMembers(o => o.Condition((s, d, m) => m != null));
 
         CreateMap<CompanyDTO, Company>();
 
