@@ -3,8 +3,7 @@ using Grpc.Net.Client.Web;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.Options;
-using MiveNia.Exporter.Core.Quartz;
+using Quartz;
 using MiveNia.Exporter.Protobuf;
 using Xunit;
 
@@ -31,7 +30,16 @@ public class ServiceStartTests
         var company = Assert.Single(response.Companies);
         Assert.Equal("TWO", company.Name);
         Assert.NotEqual(StatusCode.Ok, company.InitializationStatus.StatusCode);
-        // A stop waits for running jobs.
-        Assert.True(factory.Services.GetRequiredService<IOptions<QuartzHostedServiceOptions>>().Value.WaitForJobsToComplete);
+
+        // A stop cancels the running initialization job and waits for it.
+        var scheduler = await factory.Services.GetRequiredService<ISchedulerFactory>().GetScheduler();
+        IJobExecutionContext running = null;
+        for (var i = 0; i < 100 && running == null; i++)
+        {
+            await Task.Delay(100);
+            running = (await scheduler.GetCurrentlyExecutingJobs()).SingleOrDefault();
+        }
+        factory.Dispose();
+        Assert.True(running.CancellationToken.IsCancellationRequested);
     }
 }
