@@ -43,6 +43,8 @@ public class CoreBootstrapTests
         services.AddLogging();
         // Quartz keeps the logger factory in a static; one that the provider does not dispose keeps other tests' schedulers logging.
         services.AddSingleton<ILoggerFactory>(NullLoggerFactory.Instance);
+        // An earlier test's container may have disposed the factory that the static holds now.
+        global::Quartz.Logging.LogContext.SetCurrentLogProvider(NullLoggerFactory.Instance);
         services.BootstrapFrom<CoreServiceBootstrapper>();
         return services;
     }
