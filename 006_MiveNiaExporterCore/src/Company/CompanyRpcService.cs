@@ -59,7 +59,18 @@ namespace MiveNia.Exporter.Core.Company
         /// </summary>
         public override async Task<TestConnectionResponse> TestConnection(TestConnectionRequest request, ServerCallContext context)
         {
-            var connetionStringBuilder = BuildConnectionString(request.Company);
+            // With UseWindowsAuth set, the user and password are still copied into the builder;
+            // integrated security takes precedence when connecting.
+            var connetionStringBuilder = new SqlConnectionStringBuilder
+            {
+                DataSource = request.Company.SqlServer,
+                InitialCatalog = request.Company.Database,
+                IntegratedSecurity = request.Company.UseWindowsAuth,
+                UserID = request.Company.User,
+                Password = request.Company.Password,
+                ApplicationName = App.ApplicationName,
+                TrustServerCertificate = true,
+            };
 
             try
             {
@@ -81,7 +92,16 @@ namespace MiveNia.Exporter.Core.Company
 
         public override async Task<CreateCompanyResponse> CreateCompany(CreateCompanyRequest request, ServerCallContext context)
         {
-            var connectionStringBuilder = BuildConnectionString(request.NewCompany);
+            var connectionStringBuilder = new SqlConnectionStringBuilder
+            {
+                DataSource = request.NewCompany.SqlServer,
+                InitialCatalog = request.NewCompany.Database,
+                IntegratedSecurity = request.NewCompany.UseWindowsAuth,
+                UserID = request.NewCompany.User,
+                Password = request.NewCompany.Password,
+                ApplicationName = App.ApplicationName,
+                TrustServerCertificate = true,
+            };
 
             // Both duplicate checks run before anything is saved, so a rejected request leaves the
             // stored connections unchanged.
@@ -211,22 +231,6 @@ namespace MiveNia.Exporter.Core.Company
         /// Company initialization gates the integrations. If the company status is not Ok, every
         /// integration is reported as NotReady without being initialized.
         /// </summary>
-        /// <summary>
-        /// Builds a company's connection string from the Add company dialog's fields. With
-        /// UseWindowsAuth set, the user and password are still copied into the builder; integrated
-        /// security takes precedence when connecting.
-        /// </summary>
-        private static SqlConnectionStringBuilder BuildConnectionString(NewCompanyDTO company) => new SqlConnectionStringBuilder
-        {
-            DataSource = company.SqlServer,
-            InitialCatalog = company.Database,
-            IntegratedSecurity = company.UseWindowsAuth,
-            UserID = company.User,
-            Password = company.Password,
-            ApplicationName = App.ApplicationName,
-            TrustServerCertificate = true,
-        };
-
         private async Task<CompanyDTO> InitializeCompanyAndIntegrations(string companyName, CancellationToken cancellationToken = default)
         {
             var companyStatus = await _companyInitializer.InitializeAsync(companyName, cancellationToken).ConfigureAwait(false);
