@@ -20,9 +20,9 @@ public class Startup
         services.BootstrapFrom<CoreServiceBootstrapper>();
         services.BootstrapFrom<BridgeServiceBootstrapper>();
         services.BootstrapFrom<AnalyticsCloudServiceBootstrapper>();
-        // Core's own hosted service starts the Quartz scheduler; without it no job runs. A stop
-        // waits for running jobs, which Core's interrupt setting cancels.
-        MiveNia.Exporter.Core.Quartz.ServiceCollectionExtensions.AddQuartzHostedService(services, options => options.WaitForJobsToComplete = true);
+        // Core's own hosted service starts the Quartz scheduler; without it no job runs. Its
+        // defaults start it at once, and a stop does not wait for jobs.
+        MiveNia.Exporter.Core.Quartz.ServiceCollectionExtensions.AddQuartzHostedService(services);
     }
 
     public void Configure(IApplicationBuilder app)

@@ -2,8 +2,6 @@ using Grpc.Net.Client;
 using Grpc.Net.Client.Web;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.Configuration;
-using Microsoft.Extensions.DependencyInjection;
-using Quartz;
 using MiveNia.Exporter.Protobuf;
 using Xunit;
 
@@ -15,7 +13,7 @@ public class ServiceStartTests
     public async Task ListCompaniesAnswersOverGrpcWebWithTheConfiguredCompanyAndItsStatus()
     {
         // The company's server is a closed local port, so its initialization cannot finish.
-        using var factory = new WebApplicationFactory<MiveNia.Exporter.Service.Program>()
+        var factory = new WebApplicationFactory<MiveNia.Exporter.Service.Program>()
             .WithWebHostBuilder(web => web.ConfigureAppConfiguration((_, config) => config.AddInMemoryCollection(new Dictionary<string, string>
             {
                 ["Companies:TWO:ConnectionString"] = "Server=127.0.0.1,1;Database=TWO;User ID=sa;Password=x;Connect Timeout=1",
@@ -31,15 +29,8 @@ public class ServiceStartTests
         Assert.Equal("TWO", company.Name);
         Assert.NotEqual(StatusCode.Ok, company.InitializationStatus.StatusCode);
 
-        // A stop cancels the running initialization job and waits for it.
-        var scheduler = await factory.Services.GetRequiredService<ISchedulerFactory>().GetScheduler();
-        IJobExecutionContext running = null;
-        for (var i = 0; i < 100 && running == null; i++)
-        {
-            await Task.Delay(100);
-            running = (await scheduler.GetCurrentlyExecutingJobs()).SingleOrDefault();
-        }
-        factory.Dispose();
-        Assert.True(running.CancellationToken.IsCancellationRequested);
+        // A stop while the initialization job is still being built ends without waiting for it.
+        var stop = Task.Run(factory.Dispose);
+        Assert.Same(stop, await Task.WhenAny(stop, Task.Delay(TimeSpan.FromSeconds(30))));
     }
 }
