@@ -3,11 +3,16 @@ using System.Data;
 using System.Data.Common;
 using System.Reflection;
 using Dapper;
+using FluentMigrator.Runner;
 using FluentMigrator.Runner.Initialization;
+using FluentMigrator.Runner.Logging;
+using FluentMigrator.Runner.Processors;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.Extensions.Options;
 using MiveNia.Exporter.AnalyticsCloud;
+using MiveNia.Exporter.AnalyticsCloud.EventExport.Migrations;
 using MiveNia.Exporter.AnalyticsCloud.Validation;
 using MiveNia.Exporter.Bridge;
 using MiveNia.Exporter.Core;
@@ -45,6 +50,31 @@ public class EmbeddedSqlTests
         // No connection string: FluentMigrator runs the migrations without a database, but still
         // reads each embedded script and throws when a name matches no resource or several.
         factory.CreateRunner(string.Empty, "analytics-cloud").MigrateUp();
+    }
+
+    /// <summary>
+    /// Runs through Core's runner set-up with no connection, so the SQL Server generator writes
+    /// the rollback's SQL to the script instead of a server.
+    /// </summary>
+    [Fact]
+    public void Rolling_back_the_event_tables_drops_both_triggers_before_the_tables()
+    {
+        var script = new StringWriter();
+        using var provider = new ServiceCollection()
+            .ConfigureFluentMigrator(string.Empty, new DbUpdateSettings(), "analytics-cloud")
+            .AddMigrations(typeof(AddWorkflowEventTables).Assembly)
+            .Configure<RunnerOptions>(opt => opt.NoConnection = true)
+            .Configure<ProcessorOptions>(opt => opt.PreviewOnly = true)
+            .AddSingleton<ILoggerProvider>(new SqlScriptFluentMigratorLoggerProvider(script, new SqlScriptFluentMigratorLoggerOptions()))
+            .AddLogging()
+            .BuildServiceProvider();
+
+        provider.GetRequiredService<IMigrationRunner>().Down(new AddWorkflowEventTables());
+
+        var down = script.ToString();
+        var firstTable = down.IndexOf("DROP TABLE");
+        Assert.InRange(down.IndexOf("DROP TRIGGER dbo.sptSalesDocumentEvent"), 0, firstTable);
+        Assert.InRange(down.IndexOf("DROP TRIGGER dbo.sptSalesDocumentCloseEvent"), 0, firstTable);
     }
 
     [Fact]

@@ -253,8 +253,11 @@ public class AddWorkflowEventTables : Migration
 
     public override void Down()
     {
-        // The trigger is removed before the tables and types below are dropped.
+        // Both triggers are removed before the tables and types below are dropped. The close
+        // trigger is gone already after MoveDocumentClosedTrigger, so it is dropped if present.
         this.Execute.Sql("DROP TRIGGER dbo.sptSalesDocumentEvent");
+        this.Execute.Sql("IF OBJECT_ID(N'dbo.sptSalesDocumentCloseEvent', N'TR') IS NOT NULL "
+            + "DROP TRIGGER dbo.sptSalesDocumentCloseEvent");
 
         this.Delete.Table("DocumentCreatedEvent").InSchema("spexp");
         this.Delete.Table("DocumentCreatedEventExported").InSchema("spexp");
