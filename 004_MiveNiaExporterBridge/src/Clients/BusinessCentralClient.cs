@@ -147,9 +147,15 @@ public class BusinessCentralClient : IBusinessCentralClient
         foreach (var prop in mediaLinkProperties)
         {
             var uri = new Uri($"{BuildUri<TEntity>(entity.BCKeyValues).AbsoluteUri}/{BCMediaEndpointAttribute.GetEndpoint(prop)}");
-            // The property value must be non-null, otherwise ToString throws. Media failures are
+            // A null property means no media is set, so nothing is sent for it. Media failures are
             // only logged, and the create or update still reports success.
-            var content = new StringContent(prop.GetValue(entity)!.ToString()!);
+            var value = prop.GetValue(entity);
+            if (value == null)
+            {
+                continue;
+            }
+
+            var content = new StringContent(value.ToString()!);
             var headers = new Dictionary<string, string> { { "If-Match", "*" } };
             var result = await SendRequestAsync(uri, HttpMethod.Patch, content, headers, cancellationToken).ConfigureAwait(false);
             if (!result.Succeeded)
@@ -422,8 +428,8 @@ public class BusinessCentralClient : IBusinessCentralClient
                     var message = errorResponse!.Responses[i].Body?.Error?.Message;
 
                     // A failed item may come back without an Id. Its request is then found by
-                    // position in the original list, which assumes responses keep request order.
-                    var responseId = string.IsNullOrWhiteSpace(batchResponseItem.Id) ? requests[i].Id : batchResponseItem.Id;
+                    // position in the list sent this pass, which assumes responses keep request order.
+                    var responseId = string.IsNullOrWhiteSpace(batchResponseItem.Id) ? remainingRequests[i].Id : batchResponseItem.Id;
                     var result = OperationResult.GetFailureResult<TEntity>(message);
                     if (internalIdToOriginalEntityDictionary.TryGetValue(responseId, out var value))
                     {

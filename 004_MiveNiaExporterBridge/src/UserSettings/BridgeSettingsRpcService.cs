@@ -121,7 +121,7 @@ namespace MiveNia.Exporter.Bridge.UserSettings
             {
                 var sqlWhere = new SqlWhere("Id", "=", request.Settings.Id);
 
-                settings = (await _repo.ReadAsync(sqlWhere).ConfigureAwait(false)).FirstOrDefault();
+                settings = (await _repo.ReadAsync(sqlWhere).ConfigureAwait(false)).FirstOrDefault() ?? settings;
             }
 
             // Current options are mapped first and the request on top, so the fields the DTO map

@@ -1,8 +1,10 @@
 using System.Net;
 using System.Text.Json;
+using System.Text.Json.Serialization;
 using Microsoft.Extensions.DependencyInjection;
 using MiveNia.Exporter.Bridge.Clients;
 using MiveNia.Exporter.Bridge.Models;
+using MiveNia.Exporter.Bridge.Models.Attributes;
 using MiveNia.Exporter.Core.OAuth.Models;
 using Xunit;
 
@@ -86,5 +88,29 @@ public class BusinessCentralClientTests
 
         Assert.False(result.Succeeded);
         Assert.Equal("The credentials are not valid.", result.Message);
+    }
+
+    [Fact]
+    public async Task Create_WithNoMediaSet_SucceedsAndSendsOnlyTheRecord()
+    {
+        using var h = new BridgeHarness();
+        h.StoreToken(OAuthTokenType.Access, "A1");
+        h.Http.Respond = (_, _) => FakeHttpHandler.Json(HttpStatusCode.Created, $"{{\"no\":\"C1\",\"systemId\":\"{Guid.NewGuid()}\"}}");
+
+        using var scope = h.Scope();
+        var result = await scope.ServiceProvider.GetRequiredService<IBusinessCentralClient>()
+            .CreateAsync(new CustomerWithPicture { Customer_Num = "C1" });
+
+        Assert.True(result.Succeeded);
+        Assert.Equal(BridgeHarness.ApiRoot + "companies(c0)/customers", Assert.Single(h.Http.Requests).Request.RequestUri!.AbsoluteUri);
+    }
+
+    /// <summary>A customer whose picture goes to its own media endpoint after the record.</summary>
+    [BCEndpoint("customers", true)]
+    public class CustomerWithPicture : Customer
+    {
+        [JsonIgnore]
+        [BCMediaEndpoint("picture")]
+        public string Picture { get; set; }
     }
 }
