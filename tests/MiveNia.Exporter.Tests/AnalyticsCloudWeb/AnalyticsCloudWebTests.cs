@@ -20,6 +20,8 @@ using MudBlazor.Services;
 using NSubstitute;
 using NSubstitute.ExceptionExtensions;
 using Xunit;
+using Company = MiveNia.Exporter.Web.Core.Features.CompanySelection.Models.Company;
+using Integration = MiveNia.Exporter.Web.Core.Features.CompanySelection.Models.Integration;
 
 namespace MiveNia.Exporter.Tests.AnalyticsCloudWeb;
 
@@ -79,6 +81,19 @@ public class AnalyticsCloudWebTests : IAsyncLifetime
         Assert.Equal(("https://new", 10, ""), (saved.ApiUrl, saved.ApiBatchSize, saved.Token));
         _ = grpc.Received(1).SaveAnalyticsCloudSettingsAsync(Arg.Any<SaveAnalyticsCloudSettingsRequest>(),
             Arg.Is<Metadata>(m => m.GetValue("company-id") == "TWO"), Arg.Any<DateTime?>(), Arg.Any<CancellationToken>());
+    }
+
+    [Fact]
+    public async Task Selecting_a_company_whose_integration_is_ok_reloads_settings()
+    {
+        var ok = new MiveNia.Exporter.Web.Core.Features.CompanySelection.Models.InitializationStatus { StatusCode = MiveNia.Exporter.Web.Core.Features.CompanySelection.Models.StatusCode.Ok };
+        var company = new Company { Name = "TWO", Integrations = { new Integration { Id = "analytics-cloud", InitializationStatus = ok } } };
+        var effects = new AnalyticsCloudSettingsEffects(Substitute.For<IAnalyticsCloudSettingsClient>(),
+            StateOf(new AnalyticsCloudSettingsState { Initialized = true }), StateOf(new CompanySelectionState { Items = { company } }));
+
+        await effects.LoadConfigFromCompanySelection(new SelectCompanyAction("TWO"), _dispatcher);
+
+        Assert.Single(_dispatched.OfType<GetAnalyticsCloudSettingsAction>());
     }
 
     [Fact]

@@ -18,6 +18,8 @@ using MiveNia.Exporter.Web.Core.Utilities;
 using MudBlazor;
 using NSubstitute;
 using Xunit;
+using Company = MiveNia.Exporter.Web.Core.Features.CompanySelection.Models.Company;
+using Integration = MiveNia.Exporter.Web.Core.Features.CompanySelection.Models.Integration;
 
 namespace MiveNia.Exporter.Tests.BridgeWeb;
 
@@ -106,6 +108,19 @@ public class BridgeSettingsFlowTests
         Assert.Equal("S256", query["code_challenge_method"]);
         Assert.Equal("http://localhost:5000/bridge/oauth", query["redirect_uri"]);
         Assert.Equal("http://localhost:5000/bridge/oauth", _stored["BridgeOAuthRedirectUrl"]);
+    }
+
+    [Fact]
+    public async Task Selecting_a_company_without_a_bridge_entry_reloads_settings()
+    {
+        var company = new Company { Name = "TWO", Integrations = { new Integration { Id = "analytics-cloud" } } };
+        var effects = new BridgeSettingsEffects(NullLogger<BridgeSettingsEffects>.Instance, Substitute.For<IBridgeSettingsClient>(),
+            StateOf(new BridgeSettingsState { Initialized = true }), new TestNavigationManager(), _storage, _tabs, _channel,
+            Substitute.For<ISnackbar>(), StateOf(new CompanySelectionState { Items = { company } }));
+
+        await effects.LoadConfigFromCompanySelection(new SelectCompanyAction("TWO"), _dispatcher);
+
+        Assert.Single(_dispatched.OfType<GetBridgeSettingsAction>());
     }
 
     [Theory]

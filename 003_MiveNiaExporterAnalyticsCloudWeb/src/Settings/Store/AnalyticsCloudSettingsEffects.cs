@@ -75,14 +75,14 @@ public class AnalyticsCloudSettingsEffects
             return Task.CompletedTask;
         }
         
-        // If the company or its "analytics-cloud" integration is not found, isActive is false and
-        // a reload is dispatched.
+        // If the company or its "analytics-cloud" integration is not found, isConflicted is false
+        // and a reload is dispatched.
         var selectedCompany = _companySelectionState.Value.Items.Find(z => z.Name == action.CompanyName);
         var integration = selectedCompany?.Integrations.Find(z => z.Id == "analytics-cloud");
-        var isActive = integration?.InitializationStatus.StatusCode == StatusCode.Ok;
+        var isConflicted = integration?.InitializationStatus.StatusCode == StatusCode.Conflicted;
 
-        // An integration whose initialization status is Ok needs no reload.
-        if (isActive)
+        // Only an integration whose initialization status is Conflicted needs no reload.
+        if (isConflicted)
         {
             return Task.CompletedTask;
         }

@@ -122,9 +122,9 @@ public class BridgeSettingsEffects
         }
 
         var selectedCompany = _companySelectionState.Value.Items.Find(z => z.Name == action.CompanyName);
-        var integrationStatusCode = selectedCompany?.Integrations.Find(z => z.Id == "bridge").InitializationStatus.StatusCode;
-        // An unknown company gives a null status here, so the reload still runs. Only a Conflicted
-        // status skips it.
+        var integrationStatusCode = selectedCompany?.Integrations.Find(z => z.Id == "bridge")?.InitializationStatus.StatusCode;
+        // An unknown company or one without a bridge entry gives a null status here, so the reload
+        // still runs. Only a Conflicted status skips it.
         if (integrationStatusCode == MiveNia.Exporter.Web.Core.Features.CompanySelection.Models.StatusCode.Conflicted)
         {
             return Task.CompletedTask;
