@@ -31,6 +31,8 @@ public static class ErrorLogReducers
             Loading = false,
             CurrentPage = action.CurrentPage,
             TotalSize = action.TotalSize,
+            Exception = null,
+            Message = null,
         };
     }
 
