@@ -84,13 +84,14 @@ namespace MiveNia.Exporter.Core.Sql
                 // "tcp:np:server".
                 sqlConnectionStringBuilder.DataSource = protocol + ":" + sqlConnectionStringBuilder.DataSource;
 
-                // The opened connection is not disposed here.
-                await _connectionFactory.OpenConnectionAsync(sqlConnectionStringBuilder.ConnectionString, cancellationToken).ConfigureAwait(false);
+                // The opened connection only proves the protocol and is disposed right away.
+                using var connection = await _connectionFactory.OpenConnectionAsync(sqlConnectionStringBuilder.ConnectionString, cancellationToken).ConfigureAwait(false);
                 return true;
             }
-            catch (SqlException exception) when (exception.Number == -2 || exception.Number == 10060)
+            catch (SqlException)
             {
-                //https://stackoverflow.com/a/17306387
+                // A timeout or any other connection error means this protocol does not reach the
+                // server, so the next one is tried.
                 return false;
             }
         }

@@ -9,16 +9,32 @@ public class SqlConnectionFactory
     public DbConnection OpenConnection(string connectionString)
     {
         var connection = new SqlConnection(connectionString);
-        (connection as DbConnection).Open();
+        try
+        {
+            (connection as DbConnection).Open();
+        }
+        catch
+        {
+            connection.Dispose();
+            throw;
+        }
         return connection;
     }
 
     public async Task<DbConnection> OpenConnectionAsync(string connectionString, CancellationToken cancellationToken = default)
     {
         var conn = new SqlConnection(connectionString);
-        // If opening fails or is cancelled, the exception propagates and the new connection is not
-        // disposed here.
-        await conn.OpenAsync(cancellationToken).ConfigureAwait(false);
+        // If opening fails or is cancelled, the new connection is disposed and the exception
+        // propagates.
+        try
+        {
+            await conn.OpenAsync(cancellationToken).ConfigureAwait(false);
+        }
+        catch
+        {
+            await conn.DisposeAsync().ConfigureAwait(false);
+            throw;
+        }
         return conn;
     }
 }

@@ -198,7 +198,12 @@ namespace MiveNia.Exporter.Core.Sql
             else
                 sb.Append("(");
 
-            sb.Append($"{key} > @{key})");
+            // A descending column seeks below the last row; its null on the first page lets every
+            // row in.
+            if (_orderBys.TryGetValue(key, out var sort) && sort is Sort.Desc)
+                sb.Append($"({key} < @{key} OR @{key} IS NULL))");
+            else
+                sb.Append($"{key} > @{key})");
             processedKeys.Add(key);
         }
 
@@ -284,7 +289,8 @@ namespace MiveNia.Exporter.Core.Sql
 
             foreach (var columnName in columnNames)
             {
-                var value = obj == null ? GetDefault(typeof(T).GetProperty(columnName).PropertyType) : obj.GetType().GetProperty(columnName).GetValue(obj, null);
+                // A descending column has no lowest value to seek from, so the first page gets null.
+                var value = obj == null ? (_orderBys.TryGetValue(columnName, out var sort) && sort is Sort.Desc ? null : GetDefault(typeof(T).GetProperty(columnName).PropertyType)) : obj.GetType().GetProperty(columnName).GetValue(obj, null);
                 dic.Add("@" + columnName, value);
             }
             return dic;

@@ -191,7 +191,7 @@ namespace MiveNia.Exporter.Core.Sql
                 LS = sqlw.LS;
                 OP = sqlw.OP;
                 RS = sqlw.RS;
-                return sqlw;
+                return this;
             }
 
             LS = new SqlWhere(LS, OP, RS, SqlLike.NotSet);

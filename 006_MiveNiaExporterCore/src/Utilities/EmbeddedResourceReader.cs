@@ -41,16 +41,11 @@ public class EmbeddedResourceReader : IEmbeddedResourceReader
                 }
             }
 
-            if (valueIfResourceNotFound != null)
-            {
-                return valueIfResourceNotFound;
-            }
-
-            // The ArgumentException is thrown only when no assembly has a match and no fallback
-            // was supplied.
-            throw new ArgumentException($"{resourceName} doesn't exist.");
+            return null;
         }));
 
-        return value;
+        // A missing resource is cached as null, so each caller's own fallback applies. The
+        // ArgumentException is thrown only when no assembly has a match and no fallback was supplied.
+        return value ?? valueIfResourceNotFound ?? throw new ArgumentException($"{resourceName} doesn't exist.");
     }
 }

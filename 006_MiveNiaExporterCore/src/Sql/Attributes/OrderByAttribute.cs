@@ -28,10 +28,14 @@ namespace MiveNia.Exporter.Core.Sql.Attributes
 
         public static SortedDictionary<string, Sort> GetOrderByDictionary(Type type)
         {
-            var dic = new SortedDictionary<string, Sort>();
             var list = type
                 .GetProperties()
-                .SelectMany(property => property.GetCustomAttributes<OrderByAttribute>().OrderBy(l => l.Order), (property, attribute) => new KeyValuePair<string, Sort>(property.Name, attribute.Sort));
+                .SelectMany(property => property.GetCustomAttributes<OrderByAttribute>(), (property, attribute) => (property.Name, attribute))
+                .OrderBy(l => l.attribute.Order)
+                .Select(l => new KeyValuePair<string, Sort>(l.Name, l.attribute.Sort))
+                .ToList();
+            // The keys sort by their declared Order, not by property name.
+            var dic = new SortedDictionary<string, Sort>(Comparer<string>.Create((x, y) => list.FindIndex(l => l.Key == x).CompareTo(list.FindIndex(l => l.Key == y))));
             foreach (var orderBy in list)
             {
                 dic.Add(orderBy.Key, orderBy.Value);
