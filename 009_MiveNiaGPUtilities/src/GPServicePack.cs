@@ -29,7 +29,7 @@ namespace MiveNia.GP.Utilities
 		/// the newest known release.
 		/// </summary>
 		[RangeAttribute(100)]
-		private readonly Range<int> GP10SP5 = new Range<int> { Minimum = 1579, Maximum = int.MaxValue, DisplayText = "SP5" };
+		private readonly Range<int> GP10SP5 = new Range<int> { Minimum = 1580, Maximum = int.MaxValue, DisplayText = "SP5" };
 
 		[RangeAttribute(110)]
 		private readonly Range<int> GP2010RTM = new Range<int> { Minimum = 1247, Maximum = 1523, DisplayText = "RTM" };

@@ -124,9 +124,9 @@ namespace MiveNia.GP.Utilities
 				.Select(row => new GpSalesDocumentIds(row))
 				.ToList();
 
-			//Set as complete.
+			//Set as complete, unless the info query gave no row.
 
-			GpSetupInformation.Loaded = true;
+			GpSetupInformation.Loaded = gpInfoDataTable.Rows.Count > 0;
 
 			GpSetupInformation.Instance = this;
 		}
@@ -970,7 +970,7 @@ namespace MiveNia.GP.Utilities
 	                        , [QuantityShortageOption] = ss.DFQTYSOP
 	                        , [SOPAutoAssignLotNum] = ss.SOPALLOW_3
 	                        , [SOPAutoAssignSerialNum] = ss.SOPALLOW_2
-	                        , [SOPPriceReqInPriceList] = ss.Prices_Not_Required_In_Pr
+	                        , [SOPPriceReqInPriceList] = CASE WHEN ss.Prices_Not_Required_In_Pr = 0 THEN 1 ELSE 0 END
 							, [SOPMasterNumTracking] = ss.TRMSTNUM
                             , [Use_Advanced_Taxes] = ss.USEADVTX
                             , [Single_Taxes_Tax_Schedule] = ss.TAXSCHID
@@ -1121,10 +1121,11 @@ namespace MiveNia.GP.Utilities
 		/// <returns>A GpSetupInformation object populated with GP Infomation, or an empty one if no connection was given.</returns>
 		public static GpSetupInformation GatherSetupInformation(SqlConnection sqlDataConn)
 		{
-			// If a load is already done, the constructor returns early with an empty object, and
-			// this line still makes that empty object the shared Instance. Loaded stays true, so
-			// later readers get blank properties. ResetGpInformation clears Loaded first, so the
-			// next call runs the queries again.
+			// If a load is already done, the loaded Instance is returned as it is. ResetGpInformation
+			// clears Loaded first, so the next call runs the queries again.
+			if (sqlDataConn != null && GpSetupInformation.Loaded == true)
+				return GpSetupInformation.Instance;
+
 			return GpSetupInformation.Instance = new GpSetupInformation(sqlDataConn);
 		}
 
