@@ -48,17 +48,21 @@ namespace MiveNia.Localization
 
 			//Trim off any excess spaces
 			backupRegion = backupRegion.Trim();
+			region = region?.Trim();
 
 			//Remove the formatting on the phone first to simplify parsing it
 			phone = UnformatPhone(phone);
 
 			// Parsing tries the preferred region first, then the backup region with the number as
-			// left by the first extension pass.
+			// it was before the first extension pass.
 			PhoneNumberUtil phoneUtil = PhoneNumberUtil.GetInstance();
 
 			//Check phone for extension
 			//Have to get an example number for the region to do this task
 			var example = phoneUtil.GetExampleNumber(region);
+
+			// The unsplit number is kept for the backup region, which splits it by its own length.
+			string unsplitPhone = phone;
 
 			//Extract any extension off the phone
 			ExtractExtension(ref phone, region, example);
@@ -123,6 +127,7 @@ namespace MiveNia.Localization
 				example = phoneUtil.GetExampleNumber(backupRegion);
 
 				//Extract any extension off the phone
+				formattedPhone = unsplitPhone;
 				ExtractExtension(ref formattedPhone, backupRegion, example);
 
 				//Parse out the formatted phone number
@@ -183,7 +188,8 @@ namespace MiveNia.Localization
 					//Some attempts to work some magic where the phone number causes a failure.  For example if the country is africa,
 					//and the phone doesn't have a country code, it will try to format it but will cause an error.  This
 					//will fix the phone so that it at least starts with the correct country code as prt of the field
-					if (phone.StartsWith(fsCountryCode.ToString()))
+					// A leading country code 1 is stripped below, so it is not counted here.
+					if (fsCountryCode != 1 && phone.StartsWith(fsCountryCode.ToString()))
 						countryNumber = string.Format("{0}{1}", fsCountryCode, countryNumber);
 
 					//Set the default value for the extension to extract
@@ -252,7 +258,7 @@ namespace MiveNia.Localization
 		{
 			// The comma is used only when both a city and a state or zip are present, so "Boston,
 			// MA 02101" but "Boston" alone with no trailing comma.
-			if(city.Trim() == string.Empty || (state + zip).Trim() == string.Empty)
+			if(string.IsNullOrWhiteSpace(city) || (state + zip).Trim() == string.Empty)
 				return string.Format("{0} {1} {2}", city, state, zip).Trim();
 			return string.Format("{0}, {1} {2}", city, state, zip).Trim();
 		}

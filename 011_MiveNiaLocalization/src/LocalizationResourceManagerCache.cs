@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -12,10 +13,10 @@ namespace MiveNia.Localization
     public static class LocalizationResourceManagerCache
     {
         /// <summary>
-        /// A plain Dictionary with no locking, so concurrent first calls for a new key can race on
-        /// Add.
+        /// Concurrent first calls for a new key may each build a manager, but only the first one
+        /// added is kept and returned.
         /// </summary>
-        private static Dictionary<string, ResourceManager> _cache = new Dictionary<string, ResourceManager>();
+        private static ConcurrentDictionary<string, ResourceManager> _cache = new ConcurrentDictionary<string, ResourceManager>();
 
         public static ResourceManager GetManager(string assemblyName, string typeName)
         {
@@ -32,9 +33,7 @@ namespace MiveNia.Localization
             // The resource base name is the assembly name plus the type name, so resources must
             // live under a namespace equal to the assembly name.
             rm = new ResourceManager(qualifiedTypeName, Assembly.Load(assemblyName));
-            _cache.Add(cacheKey, rm);
-
-            return rm;
+            return _cache.GetOrAdd(cacheKey, rm);
         }
     }
 }
