@@ -10,7 +10,7 @@ namespace MiveNia.Utilities
         {
             foreach (var parameter in connString.Split(';'))
             {
-                var kvp = parameter.Split('=');
+                var kvp = parameter.Split(new[] { '=' }, 2);
 
                 if (kvp[0].Trim().ToLower() == getValueNamed.ToLower())
                 {

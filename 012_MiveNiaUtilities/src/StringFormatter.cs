@@ -23,12 +23,12 @@ namespace MiveNia.Utilities
         }
         public static string PercentToGrossMarginPercentString(decimal grossMarginPercent)
         {
-            return grossMarginPercent.ToString(GROSS_MARGIN_PERCENT_FORMAT);
+            return (grossMarginPercent / 100).ToString(GROSS_MARGIN_PERCENT_FORMAT);
         }
 
         public static string ToGrossMarginPercentString(decimal grossMarginDecimal)
         {
-            return PercentToGrossMarginPercentString(grossMarginDecimal);
+            return PercentToGrossMarginPercentString(grossMarginDecimal * 100);
         }
 
         public static string ToGrossMarginAmountString(decimal grossMarginAmount)

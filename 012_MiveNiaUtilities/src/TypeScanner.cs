@@ -53,9 +53,10 @@ namespace MiveNia.Utilities
         private static readonly ConcurrentBag<string> _ignoreAssemblies = new ConcurrentBag<string>();
 
         /// <summary>
-        /// Stores scanned files for a specific search
+        /// Stores scanned files for a specific search, keyed by base type and then by attribute type,
+        /// type name, interface setting and file list
         /// </summary>
-        private static readonly Dictionary<Type, Dictionary<Type, List<RuntimeTypeHandle>>> _cachedTypesScans = new Dictionary<Type, Dictionary<Type, List<RuntimeTypeHandle>>>();
+        private static readonly Dictionary<Type, Dictionary<(Type, string, bool, string), List<RuntimeTypeHandle>>> _cachedTypesScans = new Dictionary<Type, Dictionary<(Type, string, bool, string), List<RuntimeTypeHandle>>>();
 
         /// <summary>
         /// Uses the entry assembly's folder when there is one, otherwise this library's own folder,
@@ -521,7 +522,7 @@ namespace MiveNia.Utilities
                 // we first cache the search of the base type
                 if (!_cachedTypesScans.ContainsKey(baseType))
                 {
-                    _cachedTypesScans[baseType] = new Dictionary<Type, List<RuntimeTypeHandle>>();
+                    _cachedTypesScans[baseType] = new Dictionary<(Type, string, bool, string), List<RuntimeTypeHandle>>();
                 }
                 var currentCache = _cachedTypesScans[baseType];
 
@@ -533,11 +534,11 @@ namespace MiveNia.Utilities
                     withAttributeType = baseType;
                 }
 
-                if (!currentCache.ContainsKey(withAttributeType))
+                // The search options are part of the key, so a call with other values scans again.
+                var cacheKey = (withAttributeType, typeName, ignoreInterfaces, fileNames == null ? null : string.Join("|", fileNames));
+                if (!currentCache.ContainsKey(cacheKey))
                 {
-                    // The cache key ignores typeName, ignoreInterfaces and fileNames, so a later
-                    // call with different values gets the first call's result.
-                    currentCache[withAttributeType]
+                    currentCache[cacheKey]
                         = Find(baseType, withAttributeType == baseType ? null : withAttributeType, fileNames ?? FileNames, typeName, ignoreInterfaces)
                         .Select(z => z.TypeHandle)
                         .ToList();
@@ -545,7 +546,7 @@ namespace MiveNia.Utilities
 
                 // The cached list itself is returned, so changes the caller makes to it show up in
                 // later results.
-                refs = currentCache[withAttributeType];
+                refs = currentCache[cacheKey];
             }
 
             return refs;
