@@ -163,7 +163,7 @@ namespace MiveNia.Exporter.Core.Company
                 .OfType<ISqlConfigurationProvider>()
                 .Where(z => z.Tag == "core")
                 .ToList()
-                .ForEach(z => z.Companies.Remove(companyName));
+                .ForEach(z => z.Companies = new CompanyOptionsDictionary(z.Companies.Where(c => c.Key != companyName)));
 
             //Reload after save!
             ((IConfigurationRoot)_configuration).Reload();
@@ -233,9 +233,9 @@ namespace MiveNia.Exporter.Core.Company
 
                     //"...we need to wait until they stop running
                     var executingJobs = await scheduler.GetCurrentlyExecutingJobs(cancellationToken).ConfigureAwait(false);
-                    // The loop keeps polling once a second until no job of this company that is
-                    // still running remains; only cancellation ends the wait early.
-                    while (executingJobs.Any(z => z.JobDetail.Key.Group.Equals(companyName) && z.JobRunTime == TimeSpan.MinValue))
+                    // The loop keeps polling once a second until this job is no longer among the
+                    // executing ones; only cancellation ends the wait early.
+                    while (executingJobs.Any(z => z.JobDetail.Key.Equals(jobKey)))
                     {
                         await Task.Delay(TimeSpan.FromSeconds(1), cancellationToken).ConfigureAwait(false);
 

@@ -15,7 +15,7 @@ public class FileHttpClient
     {
         // Headers-only completion lets the body stream to disk instead of being buffered in memory
         // first.
-        var response = await _httpClient
+        using var response = await _httpClient
             .GetAsync(uri, HttpCompletionOption.ResponseHeadersRead, cancellationToken)
             .ConfigureAwait(false);
 

@@ -73,8 +73,16 @@ public class JsonHttpClient
             // deserializer, which throws on empty input.
             if (!string.IsNullOrWhiteSpace(responseContent))
             {
-                // Default options, so JSON property names must match case-sensitively.
-                response = JsonSerializer.Deserialize<TResponse>(responseContent);
+                // Default options, so JSON property names must match case-sensitively. An error body
+                // that is not JSON yields null, so EnsureSuccessStatusCode reports the status.
+                try
+                {
+                    response = JsonSerializer.Deserialize<TResponse>(responseContent);
+                }
+                catch (JsonException) when (!httpResponse.IsSuccessStatusCode)
+                {
+                    response = null;
+                }
             }
             else
             {

@@ -139,9 +139,10 @@ namespace MiveNia.Exporter.Core.Integrations
                 .ToList()
                 .ForEach(z =>
                 {
-                    // Removes the company from this integration's SQL configuration sources. The
+                    // Removes the company from this integration's SQL configuration sources, on a
+                    // copy, since the dictionary may be the one the company options hand out. The
                     // Reload below then drops its settings from IConfiguration.
-                    z.Companies.Remove(companyName);
+                    z.Companies = new CompanyOptionsDictionary(z.Companies.Where(c => c.Key != companyName));
                 });
 
             ((IConfigurationRoot)this._configuration).Reload();
@@ -188,9 +189,9 @@ namespace MiveNia.Exporter.Core.Integrations
         private async Task StopJobs(string companyName, bool interruptJobs = false, bool includeLicJob = false, CancellationToken cancellationToken = default)
         {
             var scheduler = await this._schedulerFactory.GetFirstSchedulerAsync(cancellationToken).ConfigureAwait(false);
-            // Job groups are matched by the prefix "company:integrationId", the same form
+            // Job groups are matched exactly as "company:integrationId", the same form
             // InitializeAsync uses for the licence job group.
-            var matcher = GroupMatcher<JobKey>.GroupStartsWith($"{companyName}:{this.Id}");
+            var matcher = GroupMatcher<JobKey>.GroupEquals($"{companyName}:{this.Id}");
             var jobKeys = await scheduler.GetJobKeys(matcher, cancellationToken).ConfigureAwait(false);
             foreach (var jobKey in jobKeys)
             {
@@ -204,9 +205,9 @@ namespace MiveNia.Exporter.Core.Integrations
                         await scheduler.Interrupt(jobKey, cancellationToken).ConfigureAwait(false);
 
                         var jobs = await scheduler.GetCurrentlyExecutingJobs(cancellationToken).ConfigureAwait(false);
-                        // Polls every second until no job in this group reports a run time of
-                        // TimeSpan.MinValue. Cancellation ends the wait through Task.Delay.
-                        while (jobs.Any(z => z.JobDetail.Key.Group.StartsWith($"{companyName}:{this.Id}") && z.JobRunTime == TimeSpan.MinValue))
+                        // Polls every second until this job is no longer among the executing ones.
+                        // Cancellation ends the wait through Task.Delay.
+                        while (jobs.Any(z => z.JobDetail.Key.Equals(jobKey)))
                         {
                             await Task.Delay(TimeSpan.FromSeconds(1), cancellationToken).ConfigureAwait(false);
 
@@ -270,6 +271,7 @@ namespace MiveNia.Exporter.Core.Integrations
                 }
                 catch (MissingMigrationsException)
                 {
+                    status = this._statuses[companyName] = new InitializationStatus(StatusCode.NotReady);
                 }
                 catch (Exception e)
                 {

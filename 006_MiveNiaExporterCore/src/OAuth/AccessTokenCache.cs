@@ -28,7 +28,8 @@ namespace MiveNia.Exporter.Core.OAuth
 
         public async Task<string?> GetAccessTokenAsync(string integrationId)
         {
-            // AsyncLazy makes concurrent callers for one integration share a single database read.
+            // AsyncLazy makes concurrent callers for one integration share a single database read;
+            // a failed read is not kept, so the next call reads again.
             var lazyTask = _accessTokens.GetOrAdd(integrationId,
                 _ => new AsyncLazy<string>(async () =>
                 {
@@ -40,7 +41,7 @@ namespace MiveNia.Exporter.Core.OAuth
                     // A missing row is cached as null and stays null until UpdateCacheAsync
                     // replaces it.
                     return entity?.Token;
-                }));
+                }, AsyncLazyFlags.RetryOnFailure));
 
             return await lazyTask.ConfigureAwait(false);
         }

@@ -31,9 +31,10 @@ namespace MiveNia.Exporter.Core.Quartz
             var scheduler = await _schedulerFactory.GetFirstSchedulerAsync(context.CancellationToken).ConfigureAwait(false);
 
             var response = new ListJobsResponse();
-            // This is a prefix match, so integration id "4" also matches groups under "40". An
-            // empty id lists every group of the company.
-            var groupMatcher = GroupMatcher<JobKey>.GroupStartsWith($"{_companyContext.CompanyName}:{request.IntegrationId}");
+            // An empty id lists every group of the company; any other id lists its own group only.
+            var groupMatcher = string.IsNullOrEmpty(request.IntegrationId)
+                ? GroupMatcher<JobKey>.GroupStartsWith($"{_companyContext.CompanyName}:")
+                : GroupMatcher<JobKey>.GroupEquals($"{_companyContext.CompanyName}:{request.IntegrationId}");
             var jobKeys = await scheduler.GetJobKeys(groupMatcher, context.CancellationToken).ConfigureAwait(false);
             foreach (var jobKey in jobKeys)
             {

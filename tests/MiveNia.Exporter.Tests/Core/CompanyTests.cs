@@ -2,6 +2,7 @@ using Grpc.Core;
 using MiveNia.Exporter.Core.Sql;
 using MiveNia.Exporter.Protobuf;
 using Newtonsoft.Json.Linq;
+using Quartz;
 using Xunit;
 using StatusCode = MiveNia.Exporter.Protobuf.StatusCode;
 
@@ -116,5 +117,38 @@ public class CompanyTests
         Assert.Equal(StatusCode.Ok, first.Company.InitializationStatus.StatusCode);
         Assert.Equal(StatusCode.Unlicensed, first.Company.Integrations.Single().InitializationStatus.StatusCode);
         Assert.Equal(StatusCode.Ok, refreshed.Company.Integrations.Single().InitializationStatus.StatusCode);
+    }
+
+    [Theory]
+    [InlineData("acme")]
+    [InlineData("acme:test")]
+    public async Task RemoveCompany_StopsEachRunningJob_OfTheCompany(string group)
+    {
+        using var core = new CoreHarness(true, "acme");
+        var scheduler = core.Schedulers.Scheduler;
+        await scheduler.Start();
+        foreach (var name in new[] { "first", "second" })
+        {
+            await scheduler.ScheduleJob(JobBuilder.Create<RunsUntilInterruptedJob>().WithIdentity(name, group).Build(), TriggerBuilder.Create().StartNow().Build());
+        }
+
+        while ((await scheduler.GetCurrentlyExecutingJobs()).Count < 2)
+        {
+            await Task.Delay(50);
+        }
+
+        await core.CreateCompanyService().RemoveCompany(new RemoveCompanyRequest { CompanyName = "acme" }, new TestServerCallContext()).WaitAsync(TimeSpan.FromSeconds(20));
+
+        Assert.Empty(await scheduler.GetCurrentlyExecutingJobs());
+    }
+
+    /// <summary>Runs until interrupted, then takes a moment to finish its current step.</summary>
+    public class RunsUntilInterruptedJob : IJob
+    {
+        public async Task Execute(IJobExecutionContext context)
+        {
+            await Task.Delay(Timeout.Infinite, context.CancellationToken).ContinueWith(_ => { });
+            await Task.Delay(500);
+        }
     }
 }

@@ -16,6 +16,7 @@ using MiveNia.Exporter.Core.Company;
 using MiveNia.Exporter.Core.Configuration;
 using MiveNia.Exporter.Core.Configuration.Json;
 using MiveNia.Exporter.Core.Configuration.Registry;
+using MiveNia.Exporter.Core.Configuration.Sql;
 using MiveNia.Exporter.Core.FluentMigrator;
 using MiveNia.Exporter.Core.Integrations;
 using MiveNia.Exporter.Core.Licensing;
@@ -174,6 +175,18 @@ public sealed class TestIntegration : IntegrationInitializer
     }
 }
 
+/// <summary>An integration's settings source that fails to load while it holds <see cref="FailsFor"/>, as when that company lacks the settings table.</summary>
+public sealed class FailingSettingsProvider : ConfigurationProvider, ISqlConfigurationProvider
+{
+    public string Tag { get; init; }
+    public string FailsFor { get; init; }
+    public CompanyOptionsDictionary Companies { get; set; } = new();
+    public override void Load()
+    {
+        if (Companies.ContainsKey(FailsFor)) throw new InvalidOperationException("Invalid object name 'spexp.TestSettings'.");
+    }
+}
+
 /// <summary>A ServerCallContext carrying request headers.</summary>
 public sealed class TestServerCallContext : ServerCallContext
 {
@@ -206,6 +219,16 @@ public sealed class CoreHarness : IDisposable
     }
 
     public CoreHarness(bool withSettingsFile, params string[] companies)
+        : this(withSettingsFile, null, companies)
+    {
+    }
+
+    public CoreHarness(ConfigurationProvider settings, params string[] companies)
+        : this(false, settings, companies)
+    {
+    }
+
+    private CoreHarness(bool withSettingsFile, ConfigurationProvider settings, string[] companies)
     {
         var initial = companies.ToDictionary(z => $"Companies:{z}:ConnectionString", z => (string)$"Server=sql1;Database={z};User ID=sa;Password=x");
         var builder = new ConfigurationBuilder().AddInMemoryCollection(initial);
@@ -217,6 +240,11 @@ public sealed class CoreHarness : IDisposable
             }
 
             builder.AddJsonFile(SettingsPath, optional: false, reloadOnChange: false);
+        }
+
+        if (settings != null)
+        {
+            builder.AddProvider(_ => settings);
         }
 
         Configuration = builder.Build();

@@ -1,3 +1,4 @@
+using FluentMigrator.Runner.Exceptions;
 using Microsoft.Extensions.Logging.Abstractions;
 using MiveNia.Exporter.Core;
 using MiveNia.Exporter.Core.Integrations;
@@ -66,5 +67,30 @@ public class IntegrationInitializerTests
         Assert.Equal(StatusCode.NotAuthenticated, core.Integration.GetStatus("acme").StatusCode);
         var jobs = await core.Schedulers.Scheduler.GetJobKeys(GroupMatcher<JobKey>.GroupEquals("acme:test"));
         Assert.Equal(new[] { nameof(LicenseRefreshJob) }, jobs.Select(z => z.Name));
+    }
+
+    [Fact]
+    public async Task InitializeAsync_AfterAMigrationError_ReachesOk_WhenTheIntegrationHasNoMigrations()
+    {
+        using var core = new CoreHarness("acme");
+        core.Migrations.Throw = new InvalidOperationException("server down");
+        await core.Integration.InitializeAsync("acme");
+
+        core.Migrations.Throw = new MissingMigrationsException();
+        var status = await core.Integration.InitializeAsync("acme");
+
+        Assert.Equal(StatusCode.Ok, status.StatusCode);
+    }
+
+    [Fact]
+    public async Task ResetAsync_LeavesTheCompanyInTheCompanyOptions_WhenTheSettingsReloadFails()
+    {
+        // globex lacks the integration's settings table, so each reload that reads it fails.
+        using var core = new CoreHarness(new FailingSettingsProvider { Tag = "test", FailsFor = "globex" }, "acme", "globex");
+        await Assert.ThrowsAsync<InvalidOperationException>(() => core.Integration.InitializeAsync("acme"));
+
+        await Assert.ThrowsAsync<InvalidOperationException>(() => core.Integration.ResetAsync("acme"));
+
+        Assert.True(core.CompanyInitializer.Exists("acme"));
     }
 }

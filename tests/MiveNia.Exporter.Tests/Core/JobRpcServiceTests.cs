@@ -14,7 +14,7 @@ public class JobRpcServiceTests
     private static async Task<(CoreHarness Core, JobRpcService Service, CompanyInterceptor Interceptor)> ArrangeAsync()
     {
         var core = new CoreHarness("acme", "globex");
-        foreach (var group in new[] { "acme:test", "globex:test" })
+        foreach (var group in new[] { "acme:test", "acme:tester", "globex:test" })
         {
             await core.Schedulers.Scheduler.ScheduleJob(
                 JobBuilder.Create<TestIntegration.NoOpJob>().WithIdentity("Export", group).UsingJobData(JobDataMapKeys.DisplayName, "Export documents").Build(),

@@ -23,16 +23,18 @@ public class CompanyConfigurationProvider : ConfigurationProvider
 
         try
         {
-            var companiesRoot = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(_subKey);
+            using var companiesRoot = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(_subKey);
             if (companiesRoot != null)
             {
                 var companies = companiesRoot.GetSubKeyNames();
                 foreach (var company in companies)
                 {
-                    var companyOptions = companiesRoot.OpenSubKey(company);
-                    Data.Add(
-                        "Companies:" + company + ":ConnectionString",
-                        companyOptions.GetValue("ConnectionString").ToString());        
+                    using var companyOptions = companiesRoot.OpenSubKey(company);
+                    // A company without a ConnectionString value is skipped, not the ones after it.
+                    if (companyOptions?.GetValue("ConnectionString") is { } connectionString)
+                        Data.Add(
+                            "Companies:" + company + ":ConnectionString",
+                            connectionString.ToString());        
                 }
             }
         }

@@ -21,7 +21,7 @@ public class RegistryConfigurationProvider : ConfigurationProvider
 
         try
         {
-            var parent = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(_subKey);
+            using var parent = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(_subKey);
             if (parent != null)
             {
                 var keys = parent.GetValueNames();

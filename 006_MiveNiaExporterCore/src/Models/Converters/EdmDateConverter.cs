@@ -28,7 +28,7 @@ namespace MiveNia.Exporter.Core.Models.Converters
         public override void Write(Utf8JsonWriter writer, DateTime value, JsonSerializerOptions options)
         {
             // The time of day is dropped when the date is written.
-            writer.WriteStringValue(value.ToString(Edm_Date_Format));
+            writer.WriteStringValue(value.ToString(Edm_Date_Format, CultureInfo.InvariantCulture));
         }
     }
 }
