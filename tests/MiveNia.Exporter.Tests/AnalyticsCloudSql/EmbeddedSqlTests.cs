@@ -93,7 +93,7 @@ public class EmbeddedSqlTests
         await service.GetDocumentTroubleShootingReport("Fabrikam", "ORD0001");
 
         var files = new[] { "DocumentTypeReport", "FindMissingTransitions", "DocumentAudits", "Document", "DocumentEvents" };
-        Assert.Equal(files.Select(f => ReadResource($"MiveNia.Exporter.AnalyticsCloud.src.Sql.Validation.{f}.sql")), dapper.Sql);
+        Assert.Equal(files.Select(f => ReadResource($"MiveNia.Exporter.AnalyticsCloud.Sql.Validation.{f}.sql")), dapper.Sql);
         Assert.All(dapper.Sql.Skip(2), sql => Assert.Contains("@documentNum", sql));
         Assert.All(cache.Keys, name => Assert.Single(
             Assemblies.SelectMany(a => a.GetManifestResourceNames()), r => r.Contains(name)));
