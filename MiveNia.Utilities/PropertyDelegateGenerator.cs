@@ -70,21 +70,20 @@ namespace MiveNia.Utilities
                 throw new ArgumentNullException("property");
             }
 
-            MethodInfo getter = null;
+            MethodInfo accessor = null;
 
             switch (act)
             {
                 case PropertyAction.CreateGetterGeneric:
-                    getter = property.GetGetMethod();
+                    accessor = property.GetGetMethod();
                     break;
                 case PropertyAction.CreateSetterGeneric:
-                    // The variable holds the setter in this case.
-                    getter = property.GetSetMethod();
+                    accessor = property.GetSetMethod();
                     break;
             }
 
             // A missing or non-public accessor gives a null delegate rather than an exception.
-            if (getter == null)
+            if (accessor == null)
             {
                 return default(TResult);
             }
@@ -93,7 +92,7 @@ namespace MiveNia.Utilities
             // type-agnostic, making easier to deal with property setters later
             return (TResult)typeof(PropertyDelegateGenerator).GetMethod(act.ToString())
                          .MakeGenericMethod(property.DeclaringType, property.PropertyType)
-                         .Invoke(null, new object[] { getter });
+                         .Invoke(null, new object[] { accessor });
         }
     }
 
