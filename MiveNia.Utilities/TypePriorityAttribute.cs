@@ -22,9 +22,9 @@ namespace MiveNia.Utilities
         /// Types without the attribute get priority 0. Because inherit is true, a base class's
         /// attribute applies when the type has none of its own.
         /// </summary>
-        public static int Get(Type typ)
+        public static int Get(Type type)
         {
-            var attributes = typ.GetCustomAttributes(typeof(TypePriorityAttribute), true);
+            var attributes = type.GetCustomAttributes(typeof(TypePriorityAttribute), true);
             if (attributes.Length == 0)
                 return 0;
             return ((TypePriorityAttribute)attributes[0]).Priority;

@@ -403,9 +403,9 @@ namespace MiveNia.Utilities
                 }
             }
 
-            foreach (var val in sortedRefs.Values)
+            foreach (var type in sortedRefs.Values)
             {
-                refs.Add(val);
+                refs.Add(type);
             }
 
             return refs;
@@ -415,10 +415,10 @@ namespace MiveNia.Utilities
         /// Bumps a taken key by 0.0000001 until it is free; for example, three types at priority 5
         /// get keys 5, 5.0000001 and 5.0000002.
         /// </summary>
-        private static void AddToList(SortedList<decimal, Type> l, decimal k, Type typ)
+        private static void AddToList(SortedList<decimal, Type> list, decimal key, Type type)
         {
-            while (l.ContainsKey(k)) k += 0.0000001M;
-            l.Add(k, typ);
+            while (list.ContainsKey(key)) key += 0.0000001M;
+            list.Add(key, type);
         }
         #endregion
 
@@ -484,17 +484,17 @@ namespace MiveNia.Utilities
             // Add throws when two types give the same key.
             var dict = new Dictionary<string, RuntimeTypeHandle>();
 
-            var types = CachedFind(baseType, withAttributeType, null, true, fileNames);
-            if (types != null)
+            var foundHandles = CachedFind(baseType, withAttributeType, null, true, fileNames);
+            if (foundHandles != null)
             {
-                foreach (var typ in types)
+                foreach (var handle in foundHandles)
                 {
-                    var runType = (Type.GetTypeFromHandle(typ));
+                    var runType = (Type.GetTypeFromHandle(handle));
                     var attrs = runType.GetCustomAttributes(withAttributeType, false);
 
                     var classId = indexerFunc(attrs.FirstOrDefault() as AttrType);
 
-                    dict.Add(classId, typ);
+                    dict.Add(classId, handle);
                 }
             }
 
