@@ -489,7 +489,7 @@ namespace MiveNia.Utilities
             {
                 foreach (var handle in foundHandles)
                 {
-                    var runType = (Type.GetTypeFromHandle(handle));
+                    var runType = Type.GetTypeFromHandle(handle);
                     var attrs = runType.GetCustomAttributes(withAttributeType, false);
 
                     var classId = indexerFunc(attrs.FirstOrDefault() as AttrType);
