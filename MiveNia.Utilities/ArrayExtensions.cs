@@ -8,11 +8,11 @@ namespace MiveNia.Utilities
         /// Puts a new T in every slot. A null array is ignored. The element type must accept T, or
         /// SetValue throws.
         /// </summary>
-        public static void Initialize<T>(this Array a) where T : new()
+        public static void Initialize<T>(this Array array) where T : new()
         {
-            if (a == null) { return; }
-            for (int i = 0; i < a.Length; i++)
-                a.SetValue(Activator.CreateInstance<T>(), i);
+            if (array == null) { return; }
+            for (int i = 0; i < array.Length; i++)
+                array.SetValue(Activator.CreateInstance<T>(), i);
         }
     }
 }

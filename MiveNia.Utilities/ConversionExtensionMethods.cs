@@ -155,9 +155,9 @@ namespace MiveNia.Utilities
         /// In a custom format "/" is the current culture's date separator, so the output shows
         /// slashes only where that separator is a slash.
         /// </summary>
-        public static string ToUniversalShortDateString(this DateTime val)
+        public static string ToUniversalShortDateString(this DateTime date)
         {
-            return string.Format("{0:yyyy/MM/dd}", val);
+            return string.Format("{0:yyyy/MM/dd}", date);
         }
 
         public static string ToLocalShortDateString(this DateTime date)
