@@ -54,13 +54,13 @@ namespace MiveNia.Localization
 			}
 
             // Only the first attribute is read since AllowMultiple is false.
-            var val = ((EnumStringValueAttribute)values[0]).Value;
-			if(String.IsNullOrEmpty(val))
+            var stringValue = ((EnumStringValueAttribute)values[0]).Value;
+			if(String.IsNullOrEmpty(stringValue))
 			{
 				return enumerationValue.ToString();
 			}
 
-			return val;
+			return stringValue;
 		}
 	}
 }
