@@ -160,7 +160,7 @@ namespace MiveNia.Localization
 				return;
 
 			//We assume a base length of ten numbers
-			int extractedNum = 10;
+			int baseLength = 10;
 
 			// Get the Failsafe country code to default to, default to 1
 			int fsCountryCode = 1;
@@ -173,7 +173,7 @@ namespace MiveNia.Localization
 			{
 				// For US and CA numbers of ten or more digits the base length stays 10; other
 				// regions take it from the example number.
-				if (!(region.Equals("US", StringComparison.CurrentCultureIgnoreCase) || region.Equals("CA", StringComparison.CurrentCultureIgnoreCase)) || phone.Length < extractedNum)
+				if (!(region.Equals("US", StringComparison.CurrentCultureIgnoreCase) || region.Equals("CA", StringComparison.CurrentCultureIgnoreCase)) || phone.Length < baseLength)
 				{
 					// Example: a national number 2012345678 gives 10 digits, or 11 as "0201..."
 					// when the phone begins with the country code and then 0.
@@ -193,7 +193,7 @@ namespace MiveNia.Localization
 						countryNumber = string.Format("{0}{1}", fsCountryCode, countryNumber);
 
 					//Set the default value for the extension to extract
-					extractedNum = countryNumber.Length;
+					baseLength = countryNumber.Length;
 				}
 			}
 
@@ -203,8 +203,8 @@ namespace MiveNia.Localization
 				phone = phone.Substring(1, phone.Length - 1);
 
 			//Strip off the extension if it exists
-			if (phone.Length > extractedNum)
-				phone = string.Format("{0} x{1}", phone.Substring(0, extractedNum), phone.Substring(extractedNum, phone.Length - extractedNum));
+			if (phone.Length > baseLength)
+				phone = string.Format("{0} x{1}", phone.Substring(0, baseLength), phone.Substring(baseLength, phone.Length - baseLength));
 		}
 
 		/// <summary>
