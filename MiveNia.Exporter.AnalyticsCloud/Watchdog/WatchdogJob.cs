@@ -77,7 +77,7 @@ namespace MiveNia.Exporter.AnalyticsCloud.Watchdog
             return scheduler.ScheduleJob(
                 JobBuilder.Create<WatchdogJob>()
                     .WithIdentity("WatchdogJob", group)
-                    .UsingJobData("displayName", "Watchdog")
+                    .UsingJobData(JobDataMapKeys.DisplayName, "Watchdog")
                     .StoreDurably(true)
                     .Build(),
                 TriggerBuilder.Create()
