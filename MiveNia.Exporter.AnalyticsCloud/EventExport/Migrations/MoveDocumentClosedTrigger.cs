@@ -11,7 +11,7 @@ namespace MiveNia.Exporter.AnalyticsCloud.EventExport.Migrations
             // Without IF EXISTS this errors when the trigger is absent, and afterwards only the
             // document event script runs.
             Execute
-                .Sql(("DROP TRIGGER dbo.sptSalesDocumentCloseEvent"));
+                .Sql("DROP TRIGGER dbo.sptSalesDocumentCloseEvent");
 
             Execute.EmbeddedScript("20220315150513_sptSalesDocumentEvent.sql");
         }

@@ -25,7 +25,7 @@ namespace MiveNia.Exporter.AnalyticsCloud.Watchdog.Clients
         /// </summary>
         public virtual async Task<string> Ping(ExporterPingRequest request, CancellationToken cancellationToken = default)
         {
-            return (await Post<string>(_path, request, cancellationToken).ConfigureAwait(false));
+            return await Post<string>(_path, request, cancellationToken).ConfigureAwait(false);
         }
     }
 }
