@@ -88,11 +88,11 @@ namespace MiveNia.Exporter.AnalyticsCloud
                 .GroupBy(z => z.DocumentType)
                 .ToDictionary(z => z.Key, z => ToDictionary(z.FirstOrDefault()));
             var missingTransitions = await _validationReportService.FindMissingTransitions(companyName).ConfigureAwait(false);
-            var missingTransitionsByDt = missingTransitions.GroupBy(z => z.DocumentType).ToDictionary(z => z.Key, z => z.Count());
+            var missingTransitionsByDocType = missingTransitions.GroupBy(z => z.DocumentType).ToDictionary(z => z.Key, z => z.Count());
             // For example, three missing transitions for one document type set that type's
             // TotalMissingTransitions to 3. Types with no missing transitions get no such key; a
             // type with no report row gets an entry holding only this key.
-            foreach (var item in missingTransitionsByDt)
+            foreach (var item in missingTransitionsByDocType)
             {
                 docTypes.TryAdd(item.Key, new Dictionary<string, object>());
                 docTypes[item.Key]["TotalMissingTransitions"] = item.Value;
