@@ -41,7 +41,7 @@ public class CompanyAuthenticationStateProvider : AuthenticationStateProvider, I
 		var claims = company?.Integrations
 			.Where(z => z.InitializationStatus.StatusCode != MiveNia.Exporter.Web.Core.Features.CompanySelection.Models.StatusCode.NoConnection
 				&& z.InitializationStatus.StatusCode != MiveNia.Exporter.Web.Core.Features.CompanySelection.Models.StatusCode.Unlicensed)
-			.Select(z => new Claim("authorized_integration", z.Id))
+			.Select(z => new Claim(Auth.ClaimTypes.AuthorizedIntegration, z.Id))
 			.ToArray();
         
 		if (claims is null || claims.Length == 0)

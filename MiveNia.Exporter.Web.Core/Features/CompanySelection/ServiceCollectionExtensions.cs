@@ -1,5 +1,6 @@
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.Extensions.DependencyInjection;
+using MiveNia.Exporter.Web.Core.Auth;
 using MiveNia.Exporter.Web.Core.Features.CompanySelection;
 
 namespace MiveNia.Exporter.Web.Core.Features.CompanySelection;
@@ -13,8 +14,8 @@ public static class ServiceCollectionExtensions
         services.AddAuthorizationCore(options =>
         {
         	// Passes when at least one authorized_integration claim exists, whatever its value.
-        	options.AddPolicy("Licensed", policy => {
-        		policy.RequireClaim("authorized_integration");
+        	options.AddPolicy(Policies.Licensed, policy => {
+        		policy.RequireClaim(ClaimTypes.AuthorizedIntegration);
         	});
         });
 

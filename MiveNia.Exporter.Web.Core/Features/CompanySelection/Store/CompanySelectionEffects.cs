@@ -85,9 +85,8 @@ public class CompanySelectionEffects
     public async Task SetSelectedCompanyFromStorage(ListCompaniesSuccessAction action, IDispatcher dispatcher)
     {
         var companiesList = action.Items.ToList();
-        // Shares the "selected-company" key with PersistSelectedCompany; renaming one without the
-        // other loses the remembered choice.
-        var storedCompanyName = await _localStorageService.GetItemAsync<string?>("selected-company").ConfigureAwait(false);
+        // Reads the key that PersistSelectedCompany writes.
+        var storedCompanyName = await _localStorageService.GetItemAsync<string?>(LocalStorageKeys.SelectedCompany).ConfigureAwait(false);
         var selectedCompany = default(string);
 
         // The stored name wins only while nothing is selected yet, which in practice means the
@@ -123,7 +122,7 @@ public class CompanySelectionEffects
     {
         // Every selection is written back, including an empty name, so clearing the list also
         // clears the remembered choice.
-        await _localStorageService.SetItemAsync("selected-company", action.CompanyName).ConfigureAwait(false);
+        await _localStorageService.SetItemAsync(LocalStorageKeys.SelectedCompany, action.CompanyName).ConfigureAwait(false);
     }
 
     [EffectMethod]
