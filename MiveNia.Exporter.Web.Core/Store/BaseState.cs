@@ -21,7 +21,7 @@ public record CollectionState<T> : BaseState
 }
 
 /// <summary>
-/// Base of every failure action; 007's effect shows its Message in an error snackbar.
+/// Base of every failure action; the app's Effects class shows its Message in an error snackbar.
 /// </summary>
 public record FailureAction
 {
