@@ -87,34 +87,34 @@ public class CompanySelectionEffects
         var companiesList = action.Items.ToList();
         // Reads the key that PersistSelectedCompany writes.
         var storedCompanyName = await _localStorageService.GetItemAsync<string?>(LocalStorageKeys.SelectedCompany).ConfigureAwait(false);
-        var selectedCompany = default(string);
+        var selectedCompanyName = default(string);
 
         // The stored name wins only while nothing is selected yet, which in practice means the
         // first load after opening the page.
         if (!string.IsNullOrWhiteSpace(storedCompanyName) && string.IsNullOrWhiteSpace(_state.Value.SelectedCompanyName))
         {
-            selectedCompany = storedCompanyName;
+            selectedCompanyName = storedCompanyName;
         }
         else
         {
-            selectedCompany = _state.Value.SelectedCompanyName;
+            selectedCompanyName = _state.Value.SelectedCompanyName;
         }
 
         // A name that no longer exists falls back to the first listed company, or to an empty
         // string when the list is empty; a selection is dispatched in every case.
-        if (!(companiesList.Any(z => z.Name == selectedCompany)))
+        if (!(companiesList.Any(z => z.Name == selectedCompanyName)))
         {
             if (companiesList.Count > 0)
             {
-                selectedCompany = companiesList[0].Name;
+                selectedCompanyName = companiesList[0].Name;
             }
             else
             {
-                selectedCompany = string.Empty;
+                selectedCompanyName = string.Empty;
             }
         }
 
-        dispatcher.Dispatch(new SelectCompanyAction(selectedCompany));
+        dispatcher.Dispatch(new SelectCompanyAction(selectedCompanyName));
     }
 
     [EffectMethod]
@@ -159,9 +159,9 @@ public class CompanySelectionEffects
     {
         try
         {
-            var (company, message) = await _companyClient.RemoveCompanyAsync(action.Company).ConfigureAwait(false);
+            var (companyName, message) = await _companyClient.RemoveCompanyAsync(action.Company).ConfigureAwait(false);
 
-            dispatcher.Dispatch(new RemoveCompanySuccessAction(company, message));
+            dispatcher.Dispatch(new RemoveCompanySuccessAction(companyName, message));
         }
         catch (Exception ex)
         {
