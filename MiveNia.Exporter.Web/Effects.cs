@@ -30,6 +30,6 @@ public class Effects
         _snackbar.Add(failureAction.Message, Severity.Error);
         // Logs the full exception text, including its stack trace, when one is attached, and falls
         // back to the failure message when it is null.
-        _logger.LogError(failureAction.Exception?.ToString() is { } ex ? ex : failureAction.Message);
+        _logger.LogError(failureAction.Exception?.ToString() is { } exceptionText ? exceptionText : failureAction.Message);
     }
 }
