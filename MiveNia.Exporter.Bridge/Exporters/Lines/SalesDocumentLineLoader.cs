@@ -21,12 +21,12 @@ namespace MiveNia.Exporter.Bridge.Exporters.Lines
             IEntityMapRepository<SalesLineItem> salesLineItemRepository,
             IEntityMapRepository<SalesDocumentGLLine> glLineRepository,
             IDbConnectionFactory dbConnectionFactory,
-            ICompanyContext companyContent)
+            ICompanyContext companyContext)
         {
             _salesLineItemRepository = salesLineItemRepository;
             _glLineRepository = glLineRepository;
             _dbConnectionFactory = dbConnectionFactory;
-            _companyContext = companyContent;
+            _companyContext = companyContext;
         }
 
         public async Task LoadAllLinesAsync(SalesDocument entity, CancellationToken cancellationToken = default)
