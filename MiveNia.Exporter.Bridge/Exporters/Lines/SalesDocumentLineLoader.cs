@@ -48,32 +48,32 @@ namespace MiveNia.Exporter.Bridge.Exporters.Lines
             await Task.WhenAll(salesLineItemTask, glLineTask).ConfigureAwait(false);
         }
 
-        public async Task LoadSalesLineItemsAsync(SalesDocument sd, System.Data.IDbConnection? connection = null, CancellationToken cancellationToken = default)
+        public async Task LoadSalesLineItemsAsync(SalesDocument salesDocument, System.Data.IDbConnection? connection = null, CancellationToken cancellationToken = default)
         {
             // Only these four document types have item lines; any other type gets an empty list
             // rather than a query.
-            if (sd.Sales_Doc_Type.spEquals("Invoice", "Return", "Order", "Quote"))
+            if (salesDocument.Sales_Doc_Type.spEquals("Invoice", "Return", "Order", "Quote"))
             {
                 // Document number and type are both matched, since the same number can appear
                 // under different types.
-                var sqlWhere = new SqlWhere("Sales_Doc_Num", "=", sd.Sales_Doc_Num)
-                    .And("Sales_Doc_Type", "=", sd.Sales_Doc_Type);
+                var sqlWhere = new SqlWhere("Sales_Doc_Num", "=", salesDocument.Sales_Doc_Num)
+                    .And("Sales_Doc_Type", "=", salesDocument.Sales_Doc_Type);
 
-                sd.LineItems = await _salesLineItemRepository.ReadAsync(sqlWhere, orderBy: "Line_Num asc", connection: connection, cancellationToken: cancellationToken).ConfigureAwait(false);
+                salesDocument.LineItems = await _salesLineItemRepository.ReadAsync(sqlWhere, orderBy: "Line_Num asc", connection: connection, cancellationToken: cancellationToken).ConfigureAwait(false);
             }
             else
             {
-                sd.LineItems = new();
+                salesDocument.LineItems = new();
             }
         }
 
-        public async Task LoadGLLinesAsync(SalesDocument sd, System.Data.IDbConnection? connection = null, CancellationToken cancellationToken = default)
+        public async Task LoadGLLinesAsync(SalesDocument salesDocument, System.Data.IDbConnection? connection = null, CancellationToken cancellationToken = default)
         {
             // Matched on number and type together, for the same reason as the item lines.
-            var sqlWhere = new SqlWhere("Document_Number", "=", sd.Sales_Doc_Num)
-                .And("Document_Type", "=", sd.Sales_Doc_Type);
+            var sqlWhere = new SqlWhere("Document_Number", "=", salesDocument.Sales_Doc_Num)
+                .And("Document_Type", "=", salesDocument.Sales_Doc_Type);
 
-            sd.GLLines = await _glLineRepository.ReadAsync(sqlWhere, orderBy: "Sequence_Num asc", connection: connection, cancellationToken: cancellationToken).ConfigureAwait(false);
+            salesDocument.GLLines = await _glLineRepository.ReadAsync(sqlWhere, orderBy: "Sequence_Num asc", connection: connection, cancellationToken: cancellationToken).ConfigureAwait(false);
         }
     }
 }
