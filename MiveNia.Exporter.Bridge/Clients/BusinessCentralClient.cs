@@ -172,9 +172,9 @@ public class BusinessCentralClient : IBusinessCentralClient
         var response = await ProcessRequestAsync<OdataResponse<T>>(uri, HttpMethod.Get, cancellationToken: cancellationToken).ConfigureAwait(false);
         // On failure, Result stays null. On success, it is the OData "value" array, which may be
         // null if that array is absent.
-        var rs = OperationResult.FromOperationResult<List<T>>(response);
-        rs.Result = response.Result?.Value;
-        return rs;
+        var result = OperationResult.FromOperationResult<List<T>>(response);
+        result.Result = response.Result?.Value;
+        return result;
     }
 
     public async Task<OperationResult> PostTransactionAsync<TEntity>(TEntity entity, CancellationToken cancellationToken = default)
