@@ -28,11 +28,11 @@ namespace MiveNia.Licensing.Bus
         /// <summary>
         /// -1 is the default for the module filter and stands for all modules of the product.
         /// </summary>
-        void Load(string siteID, int softwareID, int moduleName = -1);
+        void Load(string siteID, int softwareID, int moduleID = -1);
         /// <summary>
         /// As with Load, -1 selects all modules of the product.
         /// </summary>
-        void Delete(string siteID, int softwareID, int moduleName = -1);
+        void Delete(string siteID, int softwareID, int moduleID = -1);
 
         void Save();
 

@@ -26,8 +26,8 @@ namespace MiveNia.Exporter.Tests.Libraries
 		private class Records : ILicenseRecord_Collection
 		{
 			private readonly List<ILicenseRecord> _items = new List<ILicenseRecord>();
-			public void Load(string siteID, int softwareID, int moduleName = -1) { }
-			public void Delete(string siteID, int softwareID, int moduleName = -1) => _items.Clear();
+			public void Load(string siteID, int softwareID, int moduleID = -1) { }
+			public void Delete(string siteID, int softwareID, int moduleID = -1) => _items.Clear();
 			public void Save() { }
 			public ILicenseRecord AddNewRecord() { var rec = new Record(); _items.Add(rec); return rec; }
 			public IEnumerator<ILicenseRecord> GetEnumerator() => _items.GetEnumerator();
