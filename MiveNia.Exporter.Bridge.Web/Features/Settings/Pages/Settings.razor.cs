@@ -116,7 +116,7 @@ public class Settings : FluxorComponent
         builder.OpenComponent<EditForm>(8);
         // Both forms bind to the same settings instance. A company picked in the modal is
         // therefore already in the main form's model when it is saved.
-        builder.AddAttribute(9, "Model", (object)State.Value.BridgeSettings);
+        builder.AddAttribute(9, "Model", State.Value.BridgeSettings);
         builder.AddAttribute(10, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, SaveSettings));
         builder.AddAttribute(11, "ChildContent", (RenderFragment<EditContext>)(context => form =>
         {
@@ -169,7 +169,7 @@ public class Settings : FluxorComponent
             // company will not pass until all required settings fields are filled in, not just the
             // company.
             modal.OpenComponent<EditForm>(38);
-            modal.AddAttribute(39, "Model", (object)State.Value.BridgeSettings);
+            modal.AddAttribute(39, "Model", State.Value.BridgeSettings);
             modal.AddAttribute(40, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, SaveCompany));
             modal.AddAttribute(41, "ChildContent", (RenderFragment<EditContext>)(context => form =>
             {
@@ -284,7 +284,7 @@ public class Settings : FluxorComponent
         fields.AddAttribute(36, "AdornmentIcon", ClientSecretVisibility.AdornmentIcon);
         // Only the visibility helper's state changes here. The page re-renders after the event, so
         // the input type and the icon pick up the new values.
-        fields.AddAttribute(37, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Action(ClientSecretVisibility.OnAdornmentClick)));
+        fields.AddAttribute(37, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, ClientSecretVisibility.OnAdornmentClick));
         fields.AddAttribute(38, "Value", State.Value.BridgeSettings.ClientSecret);
         fields.AddAttribute(39, "ValueChanged", EventCallback.Factory.Create<string>(this, value => State.Value.BridgeSettings.ClientSecret = value));
         fields.CloseComponent();
