@@ -209,8 +209,7 @@ public class BridgeSettingsEffects
             var chars = new char[43];
             for (var i = 0; i < chars.Length; i++)
                 chars[i] = allowableCharacters[RandomNumberGenerator.GetInt32(allowableCharacters.Length)];
-            var codeVerifier = new string(chars);
-            return codeVerifier;
+            return new string(chars);
         }
 
         static string GenerateCodeChallenge(string codeVerifier)
@@ -218,11 +217,10 @@ public class BridgeSettingsEffects
             using var sha256 = SHA256.Create();
             // SHA-256 gives 32 bytes, which is 44 Base64 characters ending in one '='. Trimming
             // leaves 43 URL-safe characters.
-            var codeChallenge = Convert.ToBase64String(sha256.ComputeHash(Encoding.UTF8.GetBytes(codeVerifier)))
+            return Convert.ToBase64String(sha256.ComputeHash(Encoding.UTF8.GetBytes(codeVerifier)))
                 .TrimEnd('=')
                 .Replace('+', '-')
                 .Replace('/', '_');
-            return codeChallenge;
         }
     }
 
