@@ -166,7 +166,7 @@ public class Settings : FluxorComponent
         builder.AddAttribute(33, "AdornmentIcon", TokenVisibility.AdornmentIcon);
         // The icon and input type are read from TokenVisibility on every render, so a click on the
         // adornment takes effect on the next render.
-        builder.AddAttribute(34, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, (Action)TokenVisibility.OnAdornmentClick));
+        builder.AddAttribute(34, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, TokenVisibility.OnAdornmentClick));
         builder.AddAttribute(35, "InputType", TokenVisibility.InputType);
         builder.AddAttribute(36, "Class", "mt-3");
         builder.AddAttribute(37, "Value", State.Value.AnalyticsCloudSettings.Token);
