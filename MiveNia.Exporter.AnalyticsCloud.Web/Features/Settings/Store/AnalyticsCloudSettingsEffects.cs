@@ -78,7 +78,7 @@ public class AnalyticsCloudSettingsEffects
         // If the company or its "analytics-cloud" integration is not found, isConflicted is false
         // and a reload is dispatched.
         var selectedCompany = _companySelectionState.Value.Items.Find(z => z.Name == action.CompanyName);
-        var integration = selectedCompany?.Integrations.Find(z => z.Id == "analytics-cloud");
+        var integration = selectedCompany?.Integrations.Find(z => z.Id == Integration.Id);
         var isConflicted = integration?.InitializationStatus.StatusCode == StatusCode.Conflicted;
 
         // Only an integration whose initialization status is Conflicted needs no reload.
