@@ -60,11 +60,11 @@ namespace MiveNia.Exporter.Core.Company
 
             // The company schema is migrated before the integration initializers run, since they
             // may depend on it.
-            await ((IInitializer)_companyInitializer).InitializeAsync(companyName, cancellationToken).ConfigureAwait(false);
+            await _companyInitializer.InitializeAsync(companyName, cancellationToken).ConfigureAwait(false);
 
             foreach (var integrationInitializer in _integrationInitializers)
             {
-                await ((IInitializer)integrationInitializer).InitializeAsync(companyName, cancellationToken).ConfigureAwait(false);
+                await integrationInitializer.InitializeAsync(companyName, cancellationToken).ConfigureAwait(false);
             }
         }
     }

@@ -11,7 +11,7 @@ public class SqlConnectionFactory
         var connection = new SqlConnection(connectionString);
         try
         {
-            (connection as DbConnection).Open();
+            connection.Open();
         }
         catch
         {
