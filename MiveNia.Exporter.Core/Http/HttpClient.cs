@@ -44,10 +44,9 @@ namespace MiveNia.Exporter.Core.Http
     {
         public static bool IsSuccessStatusCode(this HttpStatusCode statusCode)
         {
-            var v = (int)statusCode;
             // Same 200 to 299 range as HttpResponseMessage.IsSuccessStatusCode, usable when only
             // the code is at hand.
-            return v is >= 200 and <= 299;
+            return (int)statusCode is >= 200 and <= 299;
         }
     }
     public static class ServiceCollectionExtensions

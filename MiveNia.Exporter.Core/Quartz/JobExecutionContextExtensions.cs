@@ -12,8 +12,7 @@ namespace MiveNia.Exporter.Core.Quartz
         public static T? GetArgs<T>(this IJobExecutionContext context)
         {
             var json = context.MergedJobDataMap.GetString("args");
-            var args = JsonSerializer.Deserialize<T>(json);
-            return args;
+            return JsonSerializer.Deserialize<T>(json);
         }
     }
 }

@@ -14,8 +14,7 @@ namespace MiveNia.Exporter.Core.Quartz
         public static async Task<IScheduler?> GetFirstSchedulerAsync(this ISchedulerFactory schedulerFactory, CancellationToken cancellationToken = default)
         {
             var schedulers = await schedulerFactory.GetAllSchedulers(cancellationToken).ConfigureAwait(false);
-            var scheduler = schedulers.FirstOrDefault();
-            return scheduler;
+            return schedulers.FirstOrDefault();
         }
     }
 }

@@ -57,8 +57,7 @@ namespace MiveNia.Exporter.Core.Sql
             var name = typeof(T).Name;
             var defaultSql = $"SELECT * FROM {Schema}.{name} WITH (NOLOCK)";
             string fileName = $"Load.{name}.sql";
-            var task = _resourceReader.GetEmbeddedResourceAsync(fileName, defaultSql);
-            return task;
+            return _resourceReader.GetEmbeddedResourceAsync(fileName, defaultSql);
         }
 
         public async Task<Query> GetLoadQueryAsync(SqlWhere sqlw, string orderBy = null)

@@ -87,8 +87,7 @@ namespace MiveNia.Exporter.Core.Sql
                     return string.Empty;
                 if (Val.GetType().IsEnum)
                 {
-                    var en = (int)Val;
-                    return en.ToString();
+                    return ((int)Val).ToString();
                 }
                 if (Val is bool)
                 {
