@@ -22,12 +22,12 @@ namespace MiveNia.Exporter.Core.Sql
         public AsyncPolicy RetryTransient => _retryPolicy;
 
         public static bool IsTransientError(int errorCode)
-            => errorCode == -2 ||
-               errorCode == 40197 ||
-               errorCode == 40501 ||
-               errorCode == 40613 ||
-               errorCode == 49918 ||
-               errorCode == 49919 ||
-               errorCode == 49920;
+            => errorCode == SqlErrorCodes.Timeout ||
+               errorCode == SqlErrorCodes.ErrorPleaseTryAgain ||
+               errorCode == SqlErrorCodes.CurrentlyBusy ||
+               errorCode == SqlErrorCodes.DatabaseNotCurrentlyAvailable ||
+               errorCode == SqlErrorCodes.NotEnoughResources ||
+               errorCode == SqlErrorCodes.TooManyCreateOrUpdateOperations ||
+               errorCode == SqlErrorCodes.TooManyOperations;
     }
 }
