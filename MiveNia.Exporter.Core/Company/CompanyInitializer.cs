@@ -72,9 +72,9 @@ namespace MiveNia.Exporter.Core.Company
         {
             var connectionStrings = _companies.CurrentValue.Values.Select(z => z.ConnectionString);
 
-            foreach (var connectionString2 in connectionStrings)
+            foreach (var storedConnectionString in connectionStrings)
             {
-                var csb = new SqlConnectionStringBuilder(connectionString2);
+                var csb = new SqlConnectionStringBuilder(storedConnectionString);
 
                 // Two connection strings count as the same database when server and catalog match,
                 // whatever the credentials.

@@ -59,8 +59,8 @@ namespace MiveNia.Exporter.Core.Quartz
                     // Expected fire time is the last fire, or the start when it has never fired,
                     // plus the interval. Last fire 10:00 with a 1-minute interval and now 10:07
                     // gives 6 minutes late, so the trigger is Degraded.
-                    var nextFireTimeUtc = trigger.GetPreviousFireTimeUtc() ?? trigger.StartTimeUtc;
-                    var triggerNextFireTimeUtc = nextFireTimeUtc + simpleTrigger.RepeatInterval;
+                    var previousFireTimeUtc = trigger.GetPreviousFireTimeUtc() ?? trigger.StartTimeUtc;
+                    var triggerNextFireTimeUtc = previousFireTimeUtc + simpleTrigger.RepeatInterval;
                     var difference = (_dateTimeProvider.UtcNow - triggerNextFireTimeUtc);
                     if (difference > TimeSpan.FromMinutes(_thresholdMinutes))
                         dict.Add(triggerKey.ToString(), HealthCheckResult.Degraded("Trigger is late"));

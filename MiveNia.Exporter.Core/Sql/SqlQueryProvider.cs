@@ -264,15 +264,15 @@ namespace MiveNia.Exporter.Core.Sql
 
             foreach (var entity in entities)
             {
-                var rows = new List<object>();
+                var rowValues = new List<object>();
                 foreach (var pi in pinfos)
                 {
                     var value = pi.GetValue(entity, null);
                     if (value?.GetType().IsEnum is true)
                         value = (int)value;
-                    rows.Add(value);
+                    rowValues.Add(value);
                 }
-                dataTable.Rows.Add(rows.ToArray());
+                dataTable.Rows.Add(rowValues.ToArray());
             }
 
             dic.Add("@DataTable", dataTable.AsTableValuedParameter($"[{Schema}].[{typeof(TTableType).Name}]"));
