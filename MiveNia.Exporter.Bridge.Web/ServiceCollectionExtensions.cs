@@ -6,6 +6,7 @@ namespace MiveNia.Exporter.Bridge.Web
 	using Microsoft.AspNetCore.Authorization;
 
 	using MiveNia.Exporter.Web.Core;
+	using MiveNia.Exporter.Web.Core.Auth;
 	using MiveNia.Exporter.Bridge.Protobuf;
 	using MiveNia.Exporter.Bridge.Web.Features.Settings.Clients;
 	using MiveNia.Exporter.Bridge.Web.Features.OAuth.Clients;
@@ -24,7 +25,7 @@ namespace MiveNia.Exporter.Bridge.Web
 				{
 					// The policy name "bridge" must match the Policy attribute in BridgeLayout;
 					// access requires claim authorized_integration with value "bridge".
-					policy.RequireClaim("authorized_integration", "bridge");
+					policy.RequireClaim(ClaimTypes.AuthorizedIntegration, "bridge");
 				});
 			});
 
