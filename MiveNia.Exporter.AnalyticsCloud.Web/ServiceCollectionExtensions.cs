@@ -4,6 +4,7 @@ using MiveNia.Exporter.AnalyticsCloud.Protobuf;
 using MiveNia.Exporter.AnalyticsCloud.Web.Features.Export.Clients;
 using MiveNia.Exporter.AnalyticsCloud.Web.Features.Settings.Clients;
 using MiveNia.Exporter.Web.Core;
+using MiveNia.Exporter.Web.Core.Auth;
 
 namespace MiveNia.Exporter.AnalyticsCloud.Web;
 
@@ -22,7 +23,7 @@ public static class ServiceCollectionExtensions
         // name AnalyticsCloudLayout asks for.
         services.AddAuthorizationCore(options =>
         {
-            options.AddPolicy(Integration.Id, policy => policy.RequireClaim("authorized_integration", Integration.Id));
+            options.AddPolicy(Integration.Id, policy => policy.RequireClaim(ClaimTypes.AuthorizedIntegration, Integration.Id));
         });
 
         // Both gRPC-Web clients call the app's own base address.
